@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Incoming.UIExtension
+{
+    [System.Serializable]
+    public class FloatEvent : UnityEvent<float>
+    {
+    }
+}
