@@ -26,7 +26,11 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current
         {
-            get { return systems.Count > 0 ? systems[0] : null; }
+            get
+            {
+                systems.RemoveAll(s => s == null);
+                return systems.Count > 0 ? systems[0] : null;
+            }
         }
 
         public GameObject currentSelectedGameObject
