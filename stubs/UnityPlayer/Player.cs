@@ -1,0 +1,176 @@
+// Stands in for the Unity player: boots the game, runs its frames and acts on typed lines.
+// Scene setups live in Scenes/<Scene>.cs, one file a scene: a static method marked [Scene("StartMenu")] builds that scene's
+// objects, and one marked [Prefab("Players/Allen")] returns the GameObject template that Resources.Load gives for that path.
+// Boot registers every marked method of this assembly with UnityEngine.EngineHost. Tests drive a Player in-process:
+// Player.Boot(dataDir), Run("send go_play=1_1"), Frames(n), ScreenLines().
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class SceneAttribute : Attribute
+    {
+        public readonly string name;
+
+        public SceneAttribute(string _name)
+        {
+            name = _name;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public sealed class PrefabAttribute : Attribute
+    {
+        public readonly string path;
+
+        public PrefabAttribute(string _path)
+        {
+            path = _path;
+        }
+    }
+
+    public class Player
+    {
+        public TextWriter output = Console.Out;
+
+        public bool HasQuit { get { return EngineHost.quit; } }
+
+        // Starts the game afresh: persistentDataPath is dataDir, Resources reads src/Resources, scene 0 is loaded.
+        public static Player Boot(string _dataDir)
+        {
+            EngineHost.Reset(Path.GetFullPath(_dataDir), Path.Combine(RepositoryRoot(), "src", "Resources"));
+            EngineHost.sceneSetups.Clear();
+            EngineHost.prefabSetups.Clear();
+            foreach (Type t in typeof(Player).Assembly.GetTypes())
+            {
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    foreach (SceneAttribute s in m.GetCustomAttributes<SceneAttribute>())
+                        EngineHost.sceneSetups[s.name] = (Action)m.CreateDelegate(typeof(Action));
+                    foreach (PrefabAttribute p in m.GetCustomAttributes<PrefabAttribute>())
+                        EngineHost.prefabSetups[p.path] = (Func<GameObject>)m.CreateDelegate(typeof(Func<GameObject>));
+                }
+            }
+            EngineHost.LoadScene(EngineHost.scenes[0]);
+            Player player = new Player();
+            player.Frames(1);
+            return player;
+        }
+
+        // The folder holding Game.sln, looked for above this program and above the working folder.
+        private static string RepositoryRoot()
+        {
+            foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            {
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    if (File.Exists(Path.Combine(d.FullName, "Game.sln")))
+                        return d.FullName;
+                }
+            }
+            return Directory.GetCurrentDirectory();
+        }
+
+        public void Frames(int _count)
+        {
+            for (int i = 0; i < _count && !EngineHost.quit; i++)
+                EngineHost.Frame();
+        }
+
+        public void Wait(float _seconds)
+        {
+            Frames(Math.Max(1, (int)Math.Ceiling(_seconds / EngineHost.frameStep - 0.001)));
+        }
+
+        // Acts on one typed line and runs at least one frame; false once the game has quit.
+        public bool Run(string _line)
+        {
+            string[] parts = _line.Trim().Split(new char[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "send":
+                        // MessageExchanger.SendToSystem(arg); found at run time while MessageExchanger.cs is out of the build.
+                        Type exchanger = Type.GetType("MessageExchanger, Assembly-CSharp");
+                        if (exchanger != null)
+                            exchanger.GetMethod("SendToSystem").Invoke(null, new object[] { arg });
+                        break;
+                    case "click":
+                        Click(arg);
+                        break;
+                    case "wait":
+                        Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                        return !EngineHost.quit;
+                    case "screen":
+                        foreach (string line in ScreenLines())
+                            output.WriteLine(line);
+                        break;
+                    case "key":
+                        EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+                        break;
+                    case "quit":
+                        Application.Quit();
+                        break;
+                    case "swipe":
+                    case "tap":
+                        // Gestures go through the EasyTouch stand-in (stubs/Plugins); not joined yet.
+                        output.WriteLine("not available yet: " + parts[0]);
+                        break;
+                    case "":
+                        break;
+                    default:
+                        output.WriteLine("unknown command: " + parts[0]);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            Frames(1);
+            return !EngineHost.quit;
+        }
+
+        // Clicks what is at the path, as a tap on it would: a Button's onClick, a Toggle flips.
+        public void Click(string _path)
+        {
+            GameObject go = GameObject.Find(_path);
+            IPointerClickHandler[] handlers = go == null ? new IPointerClickHandler[0] : go.GetComponents<IPointerClickHandler>();
+            if (handlers.Length == 0)
+                output.WriteLine("nothing to click at " + _path);
+            foreach (IPointerClickHandler h in handlers)
+                h.OnPointerClick(new PointerEventData(null));
+        }
+
+        // The active Text contents of the scene, one "path: text" a line.
+        public List<string> ScreenLines()
+        {
+            List<string> lines = new List<string>();
+            foreach (GameObject go in EngineHost.Objects())
+            {
+                if (!go.activeInHierarchy)
+                    continue;
+                foreach (Text t in go.GetComponents<Text>())
+                {
+                    if (t.enabled)
+                        lines.Add(PathOf(go.transform) + ": " + t.text);
+                }
+            }
+            return lines;
+        }
+
+        public static string PathOf(Transform _t)
+        {
+            return _t.parent == null ? _t.name : PathOf(_t.parent) + "/" + _t.name;
+        }
+    }
+}
