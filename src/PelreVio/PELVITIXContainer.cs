@@ -642,7 +642,7 @@ namespace PelreVio
         void Init_Login()
         {
             //在线连接
-            AdvancedNetworking.Connect("203.0.113.10", 4116);
+            AdvancedNetworking.Connect(Environment.GetEnvironmentVariable("GAME_SERVER") ?? "203.0.113.10", int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "4116"));
             AdvancedNetworking.BeginRecieve();
 
             //添加账户

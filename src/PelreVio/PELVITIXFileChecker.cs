@@ -40,7 +40,7 @@ namespace PelreVio
                 yield return new WaitForSeconds(4f);
 
             // Fades the group from its current alpha to 1 over half a second. The container is set
-            // up and the menu loaded only once the fade completes.
+            // up and the login page loaded only once the fade completes.
             DOTween.To(() => group.alpha, x => group.alpha = x, 1, 0.5f)
                    .OnComplete(OnClickPlay);
         }
@@ -48,7 +48,7 @@ namespace PelreVio
         public void OnClickPlay()
         {
             PELVITIXContainer.Init();
-            LoadingController.LoadSence("StartMenu", false);
+            LoadingController.LoadSence("Login", false);
         }
     }
 }
