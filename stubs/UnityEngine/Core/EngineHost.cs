@@ -10,6 +10,7 @@
 //   FillFields(root)                fills each null serialized Component/GameObject field of the scripts under root with a fresh
 //                                   child carrying that type; it runs by itself after every scene and prefab setup.
 //   PressKey / SetMouse             the input that Input reports in the next frame.
+//   SendToAll(message, arg)         sends an application message (e.g. OnApplicationFocus(false)) to every awake script.
 //   Objects()                       the live objects, in creation order.
 using System;
 using System.Collections;
