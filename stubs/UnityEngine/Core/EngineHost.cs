@@ -143,14 +143,10 @@ namespace UnityEngine
             SendAll("LateUpdate");
             Physics.CheckTriggers();
             RunCoroutines(true);
-            foreach (KeyValuePair<Object, float> d in pendingDestroys.ToArray())
-            {
-                if (d.Value <= Time.timeValue)
-                {
-                    pendingDestroys.Remove(d);
-                    DestroyNow(d.Key);
-                }
-            }
+            List<KeyValuePair<Object, float>> due = pendingDestroys.FindAll(d => d.Value <= Time.timeValue);
+            pendingDestroys.RemoveAll(d => d.Value <= Time.timeValue);
+            foreach (KeyValuePair<Object, float> d in due)
+                DestroyNow(d.Key);
         }
 
         public static void SendToAll(string _message, object _argument)
@@ -555,11 +551,11 @@ namespace UnityEngine
                 {
                     foreach (Component c in g.components.ToArray())
                         Remove(c);
-                    g.destroyed = true;
                     objects.Remove(g);
+                    g.destroyed = true;
                 }
                 if (go.transformRef.parentRef != null)
-                    go.transformRef.parentRef.children.Remove(go.transformRef);
+                    go.transformRef.parentRef.children.RemoveAll(t => ReferenceEquals(t, go.transformRef));
             }
             else if (comp != null && !(comp is Transform))
             {
