@@ -48,10 +48,14 @@ namespace DG.Tweening
         private static readonly List<Tweener> tweens = new List<Tweener>();
         private static DOTweenComponent component;
 
+        /// <summary>
+        /// The hidden object is lost only when the player starts afresh; the old tweens go with it.
+        /// </summary>
         public static void Init()
         {
             if (component == null)
             {
+                tweens.Clear();
                 GameObject obj = new GameObject("[DOTween]");
                 Object.DontDestroyOnLoad(obj);
                 component = obj.AddComponent<DOTweenComponent>();
@@ -104,7 +108,7 @@ namespace DG.Tweening
                 catch (Exception e)
                 {
                     tween.Kill();
-                    Debug.Log("DOTween: a tween was killed by an error > " + e);
+                    Debug.LogWarning("DOTween: a tween was killed by an error > " + e);
                 }
             }
             tweens.RemoveAll(t => !t.IsPlaying());
