@@ -229,7 +229,7 @@ namespace PelreVio {
         /// <param name="_distance">后退距离</param>
         /// <param name="_time">后退时间</param>
         /// <param name="_onStepBackFinished">后退完成时回调函数</param>
-        protected void StepBack(float _distance, float _time, TweenCallback _onStepBackFinished, bool _useRealTime = false) {
+        protected void StepBack(float _distance, float _time, TweenCallback _onStepBackFinished = null, bool _useRealTime = false) {
             CancelStepBack();
 
             // Tweens the track distance and places the object on the ground cube under it each

@@ -523,7 +523,7 @@ namespace PelreVio
         /// </summary>
         /// <param name="_startDiff">开始难度（包含）0 -- x</param>
         /// <param name="_endDiff">结束难度（不包含）1 -- x + 1</param>
-        public void SetItemAndEnemyRandom(int _startDiff, int _endDiff)
+        public void SetItemAndEnemyRandom(int _startDiff, int _endDiff = 0)
         {
             if (attachedFiles != null && attachedFiles.Length >= 1)
             {

@@ -3258,7 +3258,7 @@ namespace PelreVio
 
         public enum ResurrectMethod
         {
-            Original, RollBack,RollBackCurrent
+            Original, RollBack,RollBackCurrent, PlayAd
         }
 
         public void Resurrect(ResurrectMethod _method, int _safety)

@@ -185,7 +185,7 @@ namespace PelreVio {
         /// dependent buffs, sub-spells or summoned enemies. Later calls only grow the pools to at
         /// least _poolCapacity and never shrink them.
         /// </summary>
-        public void Regist (int _poolCapacity) {
+        public void Regist (int _poolCapacity = 1) {
             if (registedReferenceCount == 0) {
                 registedReferenceCount = 1;
 

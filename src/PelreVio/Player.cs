@@ -902,7 +902,7 @@ namespace PelreVio
 		}
 
 		//control of jump by sending value to this method
-		protected void SetVerticalJump(float _startVerticalSpeed, float _topHeight)
+		protected void SetVerticalJump(float _startVerticalSpeed, float _topHeight = int.MaxValue)
 		{
 			verticalSpeed = _startVerticalSpeed;
 			topHeight = _topHeight;

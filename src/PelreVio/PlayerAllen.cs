@@ -128,7 +128,7 @@ namespace PelreVio
             if((float)curHp / (float)hp <= 0.4f)
             {
                 MessageExchanger.SendToUI("redraw_dangerview=show");
-                lowHP();
+                lowHP.Invoke();
             }
 			// Returns true only on the hit that kills. Death handling takes over from here, so the
 			// injured animation is skipped.

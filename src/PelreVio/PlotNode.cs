@@ -4,7 +4,7 @@ using System;
 
 using Incoming.Script;
 
-using CamStateIndex = CameraController.CameraStatesIndex;
+using CamStateIndex = PelreVio.CameraController.CameraStatesIndex;
 
 namespace PelreVio
 {

@@ -358,7 +358,7 @@ namespace PelreVio.Enemies
             // run only after that motion finishes.
             StepBack(20, 0.1f, () =>
             {
-                OnThisEnemyDead();
+                OnThisEnemyDead.Invoke();
                 CancelSpell(spellID,false);
                 OridinaryDeath();
             });   
@@ -373,7 +373,7 @@ namespace PelreVio.Enemies
         }
         private bool CheckPlayerAlive()
         {
-            if (GameStateController.instance.currentGameState == GameState.Fighting)
+            if (GameStateController.instance.currentGameState == GameState.DefaultCombating)
                 return true;
             return false;
         }

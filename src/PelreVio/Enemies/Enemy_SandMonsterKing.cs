@@ -401,7 +401,7 @@ namespace PelreVio.Enemies
             speed = 0f;
 
             // A negative distance knocks the boss back along the track.
-            base.StepBack(-50f, .5f, speed: new Vector2(-80f, -5f));
+            base.StepBack(-50f, .5f, null, new Vector2(-80f, -5f));
         }
         private void CrashPlayer()
         {
