@@ -120,6 +120,10 @@ namespace UnityPlayer
                     case "quit":
                         Application.Quit();
                         break;
+                    case "alert":
+                        // presses that button of the phone's alert view (stubs/Plugins/Platform)
+                        PlatformServices.PlatformDevice.ClickAlert(int.Parse(arg));
+                        break;
                     case "swipe":
                     case "tap":
                         // Gestures go through the EasyTouch stand-in (stubs/Plugins); not joined yet.
