@@ -126,8 +126,14 @@ namespace UnityPlayer
                         break;
                     case "swipe":
                     case "tap":
-                        // Gestures go through the EasyTouch stand-in (stubs/Plugins); not joined yet.
-                        output.WriteLine("not available yet: " + parts[0]);
+                    case "doubletap":
+                        // One finger at the screen centre: EasyTouch's events now, the mouse button held in the next frame.
+                        Vector2 at = new Vector2(Screen.width, Screen.height) * 0.5f;
+                        EngineHost.SetMouse(true, at);
+                        if (parts[0] == "swipe")
+                            EasyTouch.RaiseSwipe((EasyTouch.SwipeType)Enum.Parse(typeof(EasyTouch.SwipeType), arg, true));
+                        else
+                            EasyTouch.RaiseTap(at, parts[0] == "doubletap");
                         break;
                     case "":
                         break;
@@ -141,6 +147,7 @@ namespace UnityPlayer
                 Debug.LogException(e);
             }
             Frames(1);
+            EngineHost.SetMouse(false, Input.mousePosition);
             return !EngineHost.quit;
         }
 
