@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Incoming.UIExtension;
-using Incoming.UIExtension.Uiwindow;
 
 namespace BelteRia
 {

@@ -68,6 +68,19 @@ namespace BelteRia
         public abstract void RecieveSpecicalCommand(string _command, object _obj);
 
         /// <summary>
+        /// The screen-pixel rect that a UI element covers, as seen by this UI's raycaster camera.
+        /// </summary>
+        public void GetUIObjectPos(RectTransform _target, out Rect _screenRect)
+        {
+            Vector3[] corners = new Vector3[4];
+            _target.GetWorldCorners(corners);
+            Camera eventCamera = rayCaster != null ? rayCaster.eventCamera : null;
+            Vector2 min = RectTransformUtility.WorldToScreenPoint(eventCamera, corners[0]);
+            Vector2 max = RectTransformUtility.WorldToScreenPoint(eventCamera, corners[2]);
+            _screenRect = new Rect(min, max - min);
+        }
+
+        /// <summary>
         /// 浏览指定路径
         /// eg:roomPages/setting/@tagRoomMusic/__校园民谣
         /// </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using PelreVio;
 using System.Collections.Generic;
-using PelreVio.UI;
 using DG.Tweening;
 
 namespace PelreVio

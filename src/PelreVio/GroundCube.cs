@@ -554,7 +554,7 @@ namespace PelreVio
             for (int i = 0, length = _nodes.Length; i < length; i++)
             {
                 var node = _nodes[i];
-                if (node.type == NodeType.Collective)
+                if (node.type == MakerObjectNode.ObjectType.CollectiveItem)
                 {
                     var item = CollectiveItemContainer.instance.GetItem(node.objectID);
                     if (item != null)

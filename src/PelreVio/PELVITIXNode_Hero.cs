@@ -215,7 +215,7 @@ namespace PelreVio
                                 {
                                     case BuffType.Health:
                                         {
-                                            if (_buffNode.effectType == BuffEffectType.Addtive)
+                                            if (_buffNode.effectType == BuffEffectType.Add)
                                             {
                                                 _health += _buffNode.value.GetValue(_armorNode.trueLevel);
                                             }
@@ -234,7 +234,7 @@ namespace PelreVio
                                         }
                                     case BuffType.RestoreHP:
                                         {
-                                            if (_buffNode.effectType == BuffEffectType.Addtive)
+                                            if (_buffNode.effectType == BuffEffectType.Add)
                                             {
                                                 _hpRestore += _buffNode.value.GetValue(_armorNode.trueLevel);
                                             }
@@ -250,7 +250,7 @@ namespace PelreVio
                                         }
                                     case BuffType.PhysicalDamage:
                                         {
-                                            if (_buffNode.effectType == BuffEffectType.Addtive)
+                                            if (_buffNode.effectType == BuffEffectType.Add)
                                             {
                                                 _phyDamage += _buffNode.value.GetValue(_armorNode.trueLevel);
                                             }
@@ -266,7 +266,7 @@ namespace PelreVio
                                         }
                                     case BuffType.Critical:
                                         {
-                                            if (_buffNode.effectType == BuffEffectType.Addtive)
+                                            if (_buffNode.effectType == BuffEffectType.Add)
                                             {
                                                 // Critical, exp and gold values are percentages
                                                 // based at 100. Additive and Override buff values
@@ -286,7 +286,7 @@ namespace PelreVio
                                         }
                                     case BuffType.Exp:
                                         {
-                                            if (_buffNode.effectType == BuffEffectType.Addtive)
+                                            if (_buffNode.effectType == BuffEffectType.Add)
                                             {
                                                 _expMult += _buffNode.value.GetValue((float)_armorNode.trueLevel) * 100;
                                             }
@@ -302,7 +302,7 @@ namespace PelreVio
                                         }
                                     case BuffType.Benefit:
                                         {
-                                            if (_buffNode.effectType == BuffEffectType.Addtive)
+                                            if (_buffNode.effectType == BuffEffectType.Add)
                                             {
                                                 _goldMult += _buffNode.value.GetValue((float)_armorNode.trueLevel) * 100;
                                             }

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using PelreVio;
 using Incoming.AIExtension;
-using PelreVio.GenericExtension;
 
 namespace PelreVio.Enemies {
     public class EnemyStructureTrap : EnemyStructure {

@@ -1,4 +1,3 @@
-using PelreVio.GenericExtension;
 using UnityEngine;
 
 namespace PelreVio.Enemies {

@@ -1,5 +1,4 @@
 using PelreVio;
-using PelreVio.GenericExtension;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System;
 using UnityEngine;
-using PelreVio.GenericExtension;
 using Incoming.AIExtension;
 
 namespace PelreVio.Enemies {

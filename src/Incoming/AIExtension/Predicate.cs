@@ -1,0 +1,7 @@
+namespace Incoming.AIExtension
+{
+    /// <summary>
+    /// A condition of a BasicAINode transition.
+    /// </summary>
+    public delegate bool Predicate();
+}

@@ -1,0 +1,9 @@
+namespace PelreVio
+{
+    public enum EnemyType
+    {
+        Normal,
+        Epic,
+        Boss
+    }
+}

@@ -1,0 +1,10 @@
+namespace PelreVio
+{
+    public enum GameMode
+    {
+        Story,
+        Epic,
+        Endless,
+        MakerTest
+    }
+}
