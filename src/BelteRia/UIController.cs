@@ -68,16 +68,21 @@ namespace BelteRia
         public abstract void RecieveSpecicalCommand(string _command, object _obj);
 
         /// <summary>
-        /// The screen-pixel rect that a UI element covers, as seen by this UI's raycaster camera.
+        /// The screen-pixel rect that a UI element covers. On an overlay canvas world points are
+        /// screen points; otherwise the canvas camera projects them.
         /// </summary>
         public void GetUIObjectPos(RectTransform _target, out Rect _screenRect)
         {
-            Vector3[] corners = new Vector3[4];
-            _target.GetWorldCorners(corners);
-            Camera eventCamera = rayCaster != null ? rayCaster.eventCamera : null;
-            Vector2 min = RectTransformUtility.WorldToScreenPoint(eventCamera, corners[0]);
-            Vector2 max = RectTransformUtility.WorldToScreenPoint(eventCamera, corners[2]);
-            _screenRect = new Rect(min, max - min);
+            Rect local = _target.rect;
+            Vector3 min = _target.TransformPoint(local.xMin, local.yMin, 0);
+            Vector3 max = _target.TransformPoint(local.xMax, local.yMax, 0);
+            Canvas canvas = _target.GetComponentInParent<Canvas>();
+            if (canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay && canvas.worldCamera != null)
+            {
+                min = canvas.worldCamera.WorldToScreenPoint(min);
+                max = canvas.worldCamera.WorldToScreenPoint(max);
+            }
+            _screenRect = new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
         }
 
         /// <summary>
