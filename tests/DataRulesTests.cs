@@ -79,7 +79,7 @@ public class DataRulesTests
     [Fact]
     public void PoolHandsOutItsInactiveCopiesInTurn()
     {
-        Player.Boot(Path.Combine(Path.GetTempPath(), "pool-" + Path.GetRandomFileName()));
+        Player player = Player.Boot(Path.Combine(Path.GetTempPath(), "pool-" + Path.GetRandomFileName()));
         GameObject prefab = new GameObject("Spark");
         GameObjectPool<Transform> pool = new GameObjectPool<Transform>(prefab, 2);
         Transform first;
@@ -99,6 +99,7 @@ public class DataRulesTests
         Assert.Equal(3, pool.capacity);
         pool.ClearAndDispose();
         Assert.Equal(0, pool.capacity);
+        player.Frames(1);
         Assert.True(a == null);
     }
 
@@ -110,6 +111,7 @@ public class DataRulesTests
         // Written as PELVITIXContainer.WriteSaveFile writes it (PELVITIXContainer is not in the build yet).
         byte[] bytes = Encoding.UTF8.GetBytes("COMMAND:VALUES\r\nGold:120\r\nGoods:101:3\r\n");
         Cryption.EncodingDES(ref bytes, 2);
+        Directory.CreateDirectory(dataDir);
         string saveFile = Path.Combine(dataDir, "SaveFile.pelvitix");
         File.WriteAllBytes(saveFile, bytes);
 
