@@ -1,9 +1,8 @@
 using System.IO;
-using System.Text;
 using Incoming.AIExtension;
 using Incoming.Script;
-using Incoming.Tools;
 using UnityEngine;
+using PELVITIXContainer = PelreVio.PELVITIXContainer;
 using UnityPlayer;
 using Xunit;
 
@@ -104,18 +103,21 @@ public class DataRulesTests
     }
 
     [Fact]
-    public void ReaderReadsTheSaveFileAndTheShippedTables()
+    public void ReaderReadsBackTheSaveFileTheGameWroteAndTheShippedTables()
     {
-        string dataDir = Path.Combine(Path.GetTempPath(), "reader-" + Path.GetRandomFileName());
-        Player.Boot(dataDir);
-        // Written as PELVITIXContainer.WriteSaveFile writes it (PELVITIXContainer is not in the build yet).
-        byte[] bytes = Encoding.UTF8.GetBytes("COMMAND:VALUES\r\nGold:120\r\nGoods:101:3\r\n");
-        Cryption.EncodingDES(ref bytes, 2);
-        Directory.CreateDirectory(dataDir);
-        string saveFile = Path.Combine(dataDir, "SaveFile.pelvitix");
-        File.WriteAllBytes(saveFile, bytes);
+        Player.Boot(Path.Combine(Path.GetTempPath(), "reader-" + Path.GetRandomFileName()));
+        PELVITIXContainer.Init();
+        Directory.CreateDirectory(PELVITIXContainer.PELVITIXFolderPath);
+        string saveFile = PELVITIXContainer.PELVITIXFolderPath + "SaveFile.pelvitix";
+        File.Delete(saveFile);
+        PELVITIXContainer.instance.Save(PELVITIXContainer.SavingCommand.Gold, 120);
+        PELVITIXContainer.instance.Save(PELVITIXContainer.SavingCommand.Crystal, 7);
+        PELVITIXContainer.instance.Flush();
+        // A later flush merges its lines into the file, read back through the reader too.
+        PELVITIXContainer.instance.Save(PELVITIXContainer.SavingCommand.Gold, 150);
+        PELVITIXContainer.instance.Flush();
 
-        Assert.Equal(new string[] { "COMMAND:VALUES", "Gold:120", "Goods:101:3" }, PELVITIXReader.readPELVITIXFile(saveFile));
+        Assert.Equal(new string[] { "COMMAND:VALUES", "Gold:150", "Supergold:7" }, PELVITIXReader.readPELVITIXFile(saveFile));
         Assert.Equal("TARGET:NAME:VALUE", PELVITIXReader.readPELVITIXFileInResources("PELVITIX/AttributeConfig", true)[0]);
     }
 }
