@@ -73,6 +73,7 @@ public class EasyTouch : MonoBehaviour
     /// </summary>
     public static void RaiseSwipe(SwipeType _swipe)
     {
+        DropDestroyed();
         float size = Screen.height * 0.2f;
         Vector2 delta = _swipe == SwipeType.Left ? new Vector2(-size, 0) : _swipe == SwipeType.Right ? new Vector2(size, 0)
             : new Vector2(0, _swipe == SwipeType.Up ? size : -size);
@@ -100,6 +101,7 @@ public class EasyTouch : MonoBehaviour
     /// </summary>
     public static void RaiseTap(Vector2 _position, bool _double)
     {
+        DropDestroyed();
         if (On_TouchStart != null)
         {
             On_TouchStart(Touch(_position, Vector2.zero, 0));
@@ -120,6 +122,37 @@ public class EasyTouch : MonoBehaviour
         {
             On_DoubleTap(Touch(_position, Vector2.zero, 0.1f));
         }
+    }
+
+    /// <summary>
+    /// Scripts unsubscribe in OnDestroy, which a fresh boot of the player does not send to the last
+    /// world's scripts; their handlers are dropped here instead.
+    /// </summary>
+    private static void DropDestroyed()
+    {
+        On_TouchStart = Live(On_TouchStart);
+        On_TouchDown = Live(On_TouchDown);
+        On_TouchUp = Live(On_TouchUp);
+        On_SimpleTap = Live(On_SimpleTap);
+        On_DoubleTap = Live(On_DoubleTap);
+        On_Swipe = Live(On_Swipe);
+        On_SwipeEnd = Live(On_SwipeEnd);
+    }
+
+    private static T Live<T>(T _handlers) where T : System.Delegate
+    {
+        if (_handlers != null)
+        {
+            foreach (System.Delegate d in _handlers.GetInvocationList())
+            {
+                Object owner = d.Target as Object;
+                if ((object)owner != null && owner == null)
+                {
+                    _handlers = (T)System.Delegate.Remove(_handlers, d);
+                }
+            }
+        }
+        return _handlers;
     }
 
     private static Gesture Touch(Vector2 _position, Vector2 _delta, float _actionTime, SwipeType _swipe = SwipeType.None)
