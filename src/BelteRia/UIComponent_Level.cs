@@ -10,7 +10,10 @@ namespace BelteRia
     /// </summary>
     public class UIComponent_Level : UIComponent
     {
-        public GameObject cachedObj;
+        public GameObject cachedObj
+        {
+            get { return gameObject; }
+        }
 
         [System.NonSerialized]
         public int levelIndex;
