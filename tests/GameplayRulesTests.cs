@@ -151,7 +151,7 @@ public class GameplayRulesTests
         game.player.Wait(0.4f);
         Assert.True(spikes.enabled);
         Assert.True(trap.GetComponent<Animator>().GetBool("StickOut"));
-        game.player.Wait(1.6f);
+        game.player.Wait(0.7f);
         Assert.True(trap.cachedObject.activeSelf);
         game.player.Wait(0.4f);
         Assert.False(trap.cachedObject.activeSelf);
