@@ -2184,11 +2184,12 @@ namespace PelreVio
                     Handle_NextLevel();
                     break;
                 case "window_yes":
-                    if (WindowClickedYesHandler != null)
-                    {
-                        WindowClickedYesHandler();
-                    }
+                    Action yesHandler = WindowClickedYesHandler;
                     ClearWindowDelegates();
+                    if (yesHandler != null)
+                    {
+                        yesHandler();
+                    }
                     break;
                 case "window_no":
                     if (WindowClickedNoHandler != null)
