@@ -1,0 +1,206 @@
+// Stands in for the Unity scene "StartMenu": the landing page with its pages, lists, windows, settings and tutorial.
+using System.Collections.Generic;
+using System.Linq;
+using BelteRia;
+using BelteRia.Effect;
+using Incoming.UIExtension;
+using PelreVio;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static UnityPlayer.Build;
+
+namespace UnityPlayer
+{
+    internal static class StartMenuScene
+    {
+        // Navigation edges "from>to": the button on page "from" that opens page "to".
+        private static readonly string[] links = { "Hero>Main", "Armor>Main", "Levels>Chapters", "Chapters>Main", "Main>Shop", "Main>Tasks",
+            "Main>Setting", "Main>Hero", "Main>Chapters", "Shop>Armor", "Shop>Bank", "Tasks>LevelTasks", "Setting>Achievements" };
+        private static readonly string[] settingKeys = { "Music", "Shadow", "Resolution", "Screen Effect", "Frame Rate", "Swipe Angle" };
+
+        [Scene("StartMenu")]
+        private static void Setup()
+        {
+            Set(new GameObject("GameSetting").AddComponent<GameSetting>(), "settingKeys", settingKeys, "defaultValues", new int[] { 100, 1, 1, 1, 60, 45 });
+            new GameObject("InputController").AddComponent<InputController>();
+            Canvas canvas = Add<Canvas>("Canvas", null);
+            canvas.tag = "MainCanvas";
+            Transform root = canvas.transform;
+            UIController_LandingPage ui = canvas.gameObject.AddComponent<UIController_LandingPage>();
+            ui.rayCaster = canvas.gameObject.AddComponent<BaseRaycaster>();
+            Set(Add<EducationInfo>("EducationInfo", null), "rayCaster", ui.rayCaster);
+
+            Dictionary<string, UINavigatePage> pages = new Dictionary<string, UINavigatePage>();
+            foreach (string name in links.SelectMany(l => l.Split('>')).Distinct())
+                (pages[name] = Add<UINavigatePage>(name, root)).pageName = name;
+            foreach (UINavigatePage page in pages.Values)
+                page.neighborPages = links.Where(l => l.StartsWith(page.pageName + ">")).Select(l => l.Split('>')[1])
+                    .Select(to => new UINavigateMethod { clickButton = Add<Button>(to, page.transform), page = pages[to] }).ToArray();
+            canvas.gameObject.AddComponent<UINavigateBook>().allPages = pages.Values.ToArray();
+
+            Transform top = Node("Top", root).transform;
+            UITextNumber gold = Add<UITextNumber>("Gold", top), crystals = Add<UITextNumber>("Crystals", top);
+            gold.diabledColorHelx = crystals.diabledColorHelx = "<color=#ffffff40>$</color>";
+            Sender("Back", pages["Main"].transform, "go_back").gameObject.AddComponent<UiBackspaceKey>();
+
+            AdvancedScrollLayout daily = Add<AdvancedScrollLayout>("DailyTaskList", pages["Tasks"].transform);
+            UIComponent_DailyTask dailyRow = Row<UIComponent_DailyTask>(daily);
+            Set(dailyRow, "objButton", Button("Button", dailyRow.transform, dailyRow.OnClick).gameObject);
+            AdvancedScrollLayout events = Add<AdvancedScrollLayout>("EventTaskList", pages["Tasks"].transform);
+            UIComponent_EventTask eventRow = Row<UIComponent_EventTask>(events);
+            Set(eventRow, "objButton", Button("Button", eventRow.transform, eventRow.OnClick).gameObject);
+            AdvancedScrollLayout levelTasks = Add<AdvancedScrollLayout>("LevelTaskList", pages["LevelTasks"].transform);
+            UIComponent_LevelTask levelTaskRow = Row<UIComponent_LevelTask>(levelTasks);
+            Set(levelTaskRow, "objButton", Button("Button", levelTaskRow.transform, levelTaskRow.OnClick).gameObject);
+            AdvancedScrollLayout achievements = Add<AdvancedScrollLayout>("AchievementList", pages["Achievements"].transform);
+            UIComponent_Achievement achievementRow = Row<UIComponent_Achievement>(achievements);
+            Set(achievementRow, "objButton", Button("Button", achievementRow.transform, achievementRow.OnClick).gameObject);
+            canvas.gameObject.AddComponent<UIComponentSearcher>();
+            Set(canvas.GetComponent<UIComponentSearcher>(), "toAdd", new UIComponent[] { Searchable(levelTasks, "LEVELTASKLIST"), Searchable(achievements, "ACHIEVEMENTLIST") });
+
+            AdvancedScrollLayout armors = Add<AdvancedScrollLayout>("ArmorList", pages["Armor"].transform);
+            UIComponent_Armor armorRow = Row<UIComponent_Armor>(armors);
+            Set(armorRow, "buttonBuy", Button("Buy", armorRow.transform, armorRow.OnBuyClick), "buttonSpellBuy", Button("SpellBuy", armorRow.transform, armorRow.OnSpellBuyClick),
+                "imageStars", Enumerable.Range(1, 5).Select(i => Add<Image>("Star" + i, armorRow.transform)).ToArray());
+            AdvancedScrollLayout goods = Add<AdvancedScrollLayout>("GoodsList", pages["Shop"].transform);
+            UIComponent_Goods goodsRow = Row<UIComponent_Goods>(goods);
+            goodsRow.gameObject.AddComponent<Button>().onClick.AddListener(goodsRow.OnClick);
+            AdvancedScrollLayout bank = Add<AdvancedScrollLayout>("BankList", pages["Bank"].transform);
+            UIComponent_Bank bankRow = Row<UIComponent_Bank>(bank);
+            Set(bankRow, "objButton", Button("Buy", bankRow.transform, bankRow.OnClick));
+
+            AdvancedScrollLayoutWithFading chapters = Add<AdvancedScrollLayoutWithFading>("ChapterList", pages["Chapters"].transform);
+            UIComponent_Chapter chapterRow = Row<UIComponent_Chapter>(chapters);
+            chapterRow.gameObject.AddComponent<Button>().onClick.AddListener(chapterRow.OnClick);
+            chapters.fadingPanels = Add<UIFadingPanel_Chapter>("ChapterInfo", pages["Chapters"].transform);
+            chapters.onCenteredObjChanged = new UnityEventInt();
+            Sender("Endless", pages["Chapters"].transform, "switchmode=endless");
+            UIComponent_LevelPanel levelPanel = pages["Levels"].gameObject.AddComponent<UIComponent_LevelPanel>();
+            pages["Levels"].gameObject.SetActive(false);
+            Toggle mode = Add<Toggle>("Mode", levelPanel.transform);
+            mode.onValueChanged.AddListener(levelPanel.OnModeToggleChanged);
+            UIComponent_Level[] levels = Enumerable.Range(1, 9).Select(i => Add<UIComponent_Level>("Level" + i, levelPanel.transform)).ToArray();
+            foreach (UIComponent_Level level in levels)
+            {
+                level.cachedObj = level.gameObject;
+                level.gameObject.AddComponent<Button>().onClick.AddListener(level.OnClick);
+            }
+            Set(levelPanel, "cacheObject", levelPanel.gameObject, "modeToggle", mode, "levels", levels);
+
+            AdvancedScrollLayoutWithFading heroes = Add<AdvancedScrollLayoutWithFading>("HeroList", pages["Hero"].transform);
+            UIComponent_Hero heroRow = Row<UIComponent_Hero>(heroes);
+            Toggle heroToggle = heroRow.gameObject.AddComponent<Toggle>();
+            heroToggle.group = heroes.gameObject.AddComponent<ToggleGroup>();
+            heroToggle.onValueChanged.AddListener(heroRow.OnClickSelection);
+            UIFadingPanel_Hero heroInfo = Add<UIFadingPanel_Hero>("HeroInfo", pages["Hero"].transform);
+            Set(heroInfo, "textBuyButton", Button("Buy", heroInfo.transform, () => heroes.CommandObjectToDo("buy")).gameObject.AddComponent<Text>());
+            Button("Armor", heroInfo.transform, () => heroes.CommandObjectToDo("show_armorwindow"));
+            Button("Spell", heroInfo.transform, () => heroes.CommandObjectToDo("show_spell"));
+            heroes.fadingPanels = heroInfo;
+            heroes.onCenteredObjChanged = new UnityEventInt();
+            SelectWhenCenter select = heroes.gameObject.AddComponent<SelectWhenCenter>();
+            select.heroIconsLayout = heroes;
+            heroes.onCenteredObjChanged.AddListener(select.OnCenterChanged);
+            UIComponent_ArmorWindow armorWindow = Add<UIComponent_ArmorWindow>("ArmorWindow", pages["Hero"].transform, false);
+            AdvancedScrollLayout armorIcons = Add<AdvancedScrollLayout>("ArmorIconList", armorWindow.transform);
+            armorIcons.defaultCopy = 4;
+            UIComponent_ArmorWindowNode armorIcon = Row<UIComponent_ArmorWindowNode>(armorIcons);
+            Toggle armorToggle = armorIcon.gameObject.AddComponent<Toggle>();
+            armorToggle.group = armorIcons.gameObject.AddComponent<ToggleGroup>();
+            armorToggle.group.allowSwitchOff = true;
+            armorToggle.onValueChanged.AddListener(armorIcon.OnActive);
+            Set(armorIcon, "toggle", armorToggle, "cachedObject", armorIcon.gameObject);
+            Set(armorWindow, "cacheObject", armorWindow.gameObject, "toggleGroup", armorToggle.group, "layoutArmorIconList", armorIcons);
+
+            Transform setting = pages["Setting"].transform;
+            for (int i = 0; i < settingKeys.Length; i++)
+            {
+                GameSettingSlider s = Add<GameSettingSlider>(settingKeys[i], setting);
+                s.referencedKey = settingKeys[i];
+                s.slider = Add<Slider>("Slider", s.transform);
+                s.slider.maxValue = new int[] { 100, 1, 3, 1, 60, 90 }[i];
+                s.slider.wholeNumbers = true;
+                s.value = Add<Text>("Value", s.transform);
+            }
+            Sender("Tutorial", setting, "begin_education=Missions");
+            Sender("Rate", setting, "comment=ask");
+            Sender("Share", setting, "share=record");
+            Sender("Website", setting, "openweb=http://www.game-studio.example");
+            Sender("Restore", setting, "restore");
+            Sender("Reset", setting, "tester=reset");
+            Sender("Cheat", setting, "tester=cheat");
+
+            UIComponent_Window window = Add<UIComponent_Window>("Window", root, false);
+            GameObject icon = Node("IconMessage", window.transform), message = Node("Message", window.transform);
+            GameObject one = Node("OneButton", window.transform), two = Node("TwoButtons", window.transform);
+            UnityEngine.Events.UnityAction yes = () => { window.ReceiveThisCommand("hide"); window.OnClickYes(); };
+            UnityEngine.Events.UnityAction no = () => { window.ReceiveThisCommand("hide"); window.OnClickNo(); };
+            Set(window, "objPanel", window.gameObject, "objPanelIconMessage", icon, "objPanelNoIconMessage", message,
+                "objPanelOneButton", one, "objPanelTwoButton", two, "textMessageOfIcon", icon.AddComponent<Text>(), "textMessageOfNoIcon", message.AddComponent<Text>(),
+                "textYesButtonOfOneButton", Button("Yes", one.transform, yes).gameObject.AddComponent<Text>(),
+                "textYesButtonOfTwoButton", Button("Yes", two.transform, yes).gameObject.AddComponent<Text>(),
+                "textNoButtonOfTwoButton", Button("No", two.transform, no).gameObject.AddComponent<Text>());
+
+            UIComponent_Education education = Add<UIComponent_Education>("Education", root, false);
+            Text must = Add<Text>("Must", education.transform, false), simple = Add<Text>("Simple", education.transform, false);
+            Text dialogue = Add<Text>("Dialogue", education.transform, false);
+            Set(education, "rootCanvas", canvas, "objTextMust", must.gameObject, "textDiscMust", must, "objTextSimple", simple.gameObject, "textDiscSimple", simple,
+                "objTextDialogue", dialogue.gameObject, "textDiscDialogue", dialogue);
+            UIComponent_FocusBackGround focus = Add<UIComponent_FocusBackGround>("FocusBG", root, false);
+            Set(focus, "cachedObject", focus.gameObject, "root", canvas, "rootTrans", root);
+            UIComponent_LoadingBG loading = Add<UIComponent_LoadingBG>("LoadingBG", root, false);
+            UIEffect_Alpha fade = loading.gameObject.AddComponent<UIEffect_Alpha>();
+            fade.connectedObj = loading.gameObject;
+            fade.group = loading.gameObject.AddComponent<CanvasGroup>();
+            Set(loading, "refresh", fade);
+            UIComponent_ChargeWindow charge = Add<UIComponent_ChargeWindow>("ChargeWindow", root, false);
+            Button("Yes", charge.transform, charge.OnClickYes);
+            Button("No", charge.transform, charge.OnClickNo);
+
+            Set(ui, "textGoldCount", gold, "textSuperGoldCount", crystals, "textPlayTime", Add<Text>("Energy", top), "imagePlayTimeProgress", Add<Image>("EnergyBar", top),
+                "layoutDailyTask", daily, "layoutEventTask", events, "layoutLevelTask", levelTasks, "layoutAchievement", achievements, "layoutArmorList", armors,
+                "layoutGoodsList", goods, "layoutBankList", bank, "layoutChapterList", chapters, "layoutHeroList", heroes,
+                "panelLevel", levelPanel, "panelRecord", Add<UIComponent_Record>("Record", setting), "panelArmorWindow", armorWindow, "panelWindow", window,
+                "education", education, "focusBG", focus, "loadingBG", loading, "adsBar", Add<UIComponent_AdsBar>("AdsBar", root), "chargeWindow", charge,
+                "syncingView", Add<UIComponent>("SyncingView", root, false), "promotionWindow", Add<UIComponent_PromotionWindow>("PromotionWindow", root),
+                "dangerView", Add<UIComponent_DangerView>("DangerView", root),
+                "dolls", new GameObject[] { Node("Doll0", pages["Hero"].transform, false), Node("Doll1", pages["Hero"].transform, false) });
+            Set(Tag("NewTags", Tag("Shop", Tag("Armor")), Tag("Hero"), Tag("Task", Tag("DailyTasks"), Tag("LevelTasks"), Tag("EventTasks")),
+                Tag("Setting", Tag("Achievements"))), "isRoot", true).transform.SetParent(root, false);
+        }
+
+        // The list's Content and its inactive row template carrying the component the list takes from it.
+        private static T Row<T>(AdvancedScrollLayout _list) where T : Component
+        {
+            _list.content = Node("Content", _list.transform);
+            _list.template = Node("Template", _list.transform, false);
+            return _list.template.AddComponent<T>();
+        }
+
+        // A UIComponentSearcher entry: the list found by that name.
+        private static UIComponent Searchable(AdvancedScrollLayout _list, string _name)
+        {
+            UIComponent c = _list.gameObject.AddComponent<UIComponent_Simple>();
+            c.specificName = _name;
+            return c;
+        }
+
+        // A button that sends _command to the system, as the scene's buttons do through UIComponent.BroadCastCommand.
+        private static Button Sender(string _name, Transform _parent, string _command)
+        {
+            UIComponent_Simple sender = Add<UIComponent_Simple>(_name, _parent);
+            Button b = sender.gameObject.AddComponent<Button>();
+            b.onClick.AddListener(() => sender.BroadCastCommand(_command));
+            return b;
+        }
+
+        private static UINewTag Tag(string _name, params UINewTag[] _children)
+        {
+            UINewTag tag = Add<UINewTag>(_name, null);
+            foreach (UINewTag c in _children)
+                c.transform.SetParent(tag.transform, false);
+            return Set(tag, "tagName", _name, "childNewTag", _children);
+        }
+    }
+}
