@@ -46,6 +46,7 @@ namespace UnityPlayer
         public static Player Boot(string _dataDir)
         {
             EngineHost.Reset(Path.GetFullPath(_dataDir), Path.Combine(RepositoryRoot(), "src", "Resources"));
+            ResetStatics(typeof(PelreVio.PELVITIXContainer).Assembly);
             EngineHost.sceneSetups.Clear();
             EngineHost.prefabSetups.Clear();
             foreach (Type t in typeof(Player).Assembly.GetTypes())
@@ -62,6 +63,33 @@ namespace UnityPlayer
             Player player = new Player();
             player.Frames(1);
             return player;
+        }
+
+        // A boot is a new process for the game: the static fields of its scripts (singletons, event listeners, registries)
+        // start again from their initial values, a collection as a fresh empty one of its type.
+        private static Dictionary<FieldInfo, object> initialStatics;
+
+        private static void ResetStatics(Assembly _game)
+        {
+            if (initialStatics == null)
+            {
+                initialStatics = new Dictionary<FieldInfo, object>();
+                foreach (Type t in _game.GetTypes())
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!t.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
+                            initialStatics[f] = f.GetValue(null);
+                    }
+                }
+            }
+            foreach (KeyValuePair<FieldInfo, object> s in initialStatics)
+            {
+                object v = s.Value;
+                if (v != null && !(v is string) && !v.GetType().IsValueType && v.GetType().GetConstructor(Type.EmptyTypes) != null)
+                    v = Activator.CreateInstance(v.GetType());
+                s.Key.SetValue(null, v);
+            }
         }
 
         // The folder holding Game.sln, looked for above this program and above the working folder.

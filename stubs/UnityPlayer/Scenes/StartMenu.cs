@@ -6,6 +6,7 @@ using BelteRia.Effect;
 using Incoming.UIExtension;
 using PelreVio;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static UnityPlayer.Build;
@@ -40,32 +41,32 @@ namespace UnityPlayer
             canvas.gameObject.AddComponent<UINavigateBook>().allPages = pages.Values.ToArray();
 
             Transform top = Node("Top", root).transform;
-            UITextNumber gold = Add<UITextNumber>("Gold", top), crystals = Add<UITextNumber>("Crystals", top);
-            gold.diabledColorHelx = crystals.diabledColorHelx = "<color=#ffffff40>$</color>";
+            UITextNumber gold = Number("Gold", top), crystals = Number("Crystals", top);
             Sender("Back", pages["Main"].transform, "go_back").gameObject.AddComponent<UiBackspaceKey>();
 
             AdvancedScrollLayout daily = Add<AdvancedScrollLayout>("DailyTaskList", pages["Tasks"].transform);
             UIComponent_DailyTask dailyRow = Row<UIComponent_DailyTask>(daily);
-            Set(dailyRow, "objButton", Button("Button", dailyRow.transform, dailyRow.OnClick).gameObject);
+            TaskRow(dailyRow, dailyRow.OnClick);
             AdvancedScrollLayout events = Add<AdvancedScrollLayout>("EventTaskList", pages["Tasks"].transform);
             UIComponent_EventTask eventRow = Row<UIComponent_EventTask>(events);
-            Set(eventRow, "objButton", Button("Button", eventRow.transform, eventRow.OnClick).gameObject);
+            TaskRow(eventRow, eventRow.OnClick);
             AdvancedScrollLayout levelTasks = Add<AdvancedScrollLayout>("LevelTaskList", pages["LevelTasks"].transform);
             UIComponent_LevelTask levelTaskRow = Row<UIComponent_LevelTask>(levelTasks);
-            Set(levelTaskRow, "objButton", Button("Button", levelTaskRow.transform, levelTaskRow.OnClick).gameObject);
+            TaskRow(levelTaskRow, levelTaskRow.OnClick);
             AdvancedScrollLayout achievements = Add<AdvancedScrollLayout>("AchievementList", pages["Achievements"].transform);
             UIComponent_Achievement achievementRow = Row<UIComponent_Achievement>(achievements);
-            Set(achievementRow, "objButton", Button("Button", achievementRow.transform, achievementRow.OnClick).gameObject);
-            canvas.gameObject.AddComponent<UIComponentSearcher>();
-            Set(canvas.GetComponent<UIComponentSearcher>(), "toAdd", new UIComponent[] { Searchable(levelTasks, "LEVELTASKLIST"), Searchable(achievements, "ACHIEVEMENTLIST") });
+            TaskRow(achievementRow, achievementRow.OnClick);
+            Set(canvas.gameObject.AddComponent<UIComponentSearcher>(), "toAdd", new UIComponent[] { Searchable(levelTasks, "LEVELTASKLIST"), Searchable(achievements, "ACHIEVEMENTLIST") });
 
             AdvancedScrollLayout armors = Add<AdvancedScrollLayout>("ArmorList", pages["Armor"].transform);
             UIComponent_Armor armorRow = Row<UIComponent_Armor>(armors);
-            Set(armorRow, "buttonBuy", Button("Buy", armorRow.transform, armorRow.OnBuyClick), "buttonSpellBuy", Button("SpellBuy", armorRow.transform, armorRow.OnSpellBuyClick),
-                "imageStars", Enumerable.Range(1, 5).Select(i => Add<Image>("Star" + i, armorRow.transform)).ToArray());
+            Button buy = Button("Buy", armorRow.transform, armorRow.OnBuyClick), spellBuy = Button("SpellBuy", armorRow.transform, armorRow.OnSpellBuyClick);
+            Set(armorRow, "buttonBuy", buy, "textButtonBuy", buy.gameObject.AddComponent<Text>(), "textPrice", Number("Price", armorRow.transform),
+                "buttonSpellBuy", spellBuy, "textButtonSpellBuy", spellBuy.gameObject.AddComponent<Text>(), "imageStars", Enumerable.Range(1, 5).Select(i => Add<Image>("Star" + i, armorRow.transform)).ToArray());
             AdvancedScrollLayout goods = Add<AdvancedScrollLayout>("GoodsList", pages["Shop"].transform);
             UIComponent_Goods goodsRow = Row<UIComponent_Goods>(goods);
             goodsRow.gameObject.AddComponent<Button>().onClick.AddListener(goodsRow.OnClick);
+            Set(goodsRow, "textPrice", Number("Price", goodsRow.transform));
             AdvancedScrollLayout bank = Add<AdvancedScrollLayout>("BankList", pages["Bank"].transform);
             UIComponent_Bank bankRow = Row<UIComponent_Bank>(bank);
             Set(bankRow, "objButton", Button("Buy", bankRow.transform, bankRow.OnClick));
@@ -134,8 +135,8 @@ namespace UnityPlayer
             UIComponent_Window window = Add<UIComponent_Window>("Window", root, false);
             GameObject icon = Node("IconMessage", window.transform), message = Node("Message", window.transform);
             GameObject one = Node("OneButton", window.transform), two = Node("TwoButtons", window.transform);
-            UnityEngine.Events.UnityAction yes = () => { window.ReceiveThisCommand("hide"); window.OnClickYes(); };
-            UnityEngine.Events.UnityAction no = () => { window.ReceiveThisCommand("hide"); window.OnClickNo(); };
+            UnityAction yes = () => { window.ReceiveThisCommand("hide"); window.OnClickYes(); };
+            UnityAction no = () => { window.ReceiveThisCommand("hide"); window.OnClickNo(); };
             Set(window, "objPanel", window.gameObject, "objPanelIconMessage", icon, "objPanelNoIconMessage", message,
                 "objPanelOneButton", one, "objPanelTwoButton", two, "textMessageOfIcon", icon.AddComponent<Text>(), "textMessageOfNoIcon", message.AddComponent<Text>(),
                 "textYesButtonOfOneButton", Button("Yes", one.transform, yes).gameObject.AddComponent<Text>(),
@@ -176,6 +177,23 @@ namespace UnityPlayer
             _list.content = Node("Content", _list.transform);
             _list.template = Node("Template", _list.transform, false);
             return _list.template.AddComponent<T>();
+        }
+
+        // A task row: its claim button (with its label) and its progress text, each shown in turn.
+        private static void TaskRow(UIComponent _row, UnityAction _onClick)
+        {
+            Button b = Button("Button", _row.transform, _onClick);
+            Text progress = Add<Text>("Progress", _row.transform);
+            Set(_row, "objButton", b.gameObject, "textButton", b.gameObject.AddComponent<Text>(), "objProgress", progress.gameObject, "textProgress", progress,
+                "textReward", Number("Reward", _row.transform));
+        }
+
+        // A zero-padded counter whose padding is greyed out.
+        private static UITextNumber Number(string _name, Transform _parent)
+        {
+            UITextNumber n = Add<UITextNumber>(_name, _parent);
+            n.diabledColorHelx = "<color=#ffffff40>$</color>";
+            return n;
         }
 
         // A UIComponentSearcher entry: the list found by that name.

@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The start menu's settings, tutorials, phone services, quitting and tester commands.
+public class StartMenuSystemTests
+{
+    [Fact]
+    public void SettingSliderChangesTheSettingAndItsText()
+    {
+        StartMenuSession s = StartMenuSession.FirstStart();
+        GameObject.Find("Canvas/Setting/Music").GetComponent<GameSettingSlider>().slider.value = 40f;
+        Assert.Equal(0.4f.ToString("p2"), s.Text("Canvas/Setting/Music/Value"));
+        Assert.Equal(40, GameSetting.GetValue("Music"));
+        Assert.Equal(40, PlayerPrefs.GetInt("Music"));
+    }
+
+    [Fact]
+    public void FirstStartTeachesPlayGameAndATutorialBeginsOnRequest()
+    {
+        StartMenuSession s = StartMenuSession.FirstStart();
+        s.player.Wait(1f);
+        Assert.Equal("Welcome, runner! Swipe to dodge, tap to punch.", s.Text("Canvas/Education/Dialogue"));
+        s.Send("window_yes").player.Wait(0.2f);
+        Assert.Equal("Your level missions are listed here.", s.Text("Canvas/Education/Simple"));
+        s.Send("window_yes", "begin_education=Missions").player.Wait(0.2f);
+        Assert.Null(s.Text("Canvas/Education/Simple"));
+        Assert.Equal("Missions", s.Text("Canvas/Window/textTitle"));
+        Assert.Equal("Missions pay out astrals and star crystals.", s.Text("Canvas/Window/IconMessage"));
+        s.player.Run("click Canvas/Window/OneButton/Yes");
+        s.player.Wait(0.2f);
+        Assert.Equal("Achievements are listed here.", s.Text("Canvas/Education/Simple"));
+    }
+
+    [Fact]
+    public void RatingSharingAndTheWebPageGoThroughThePhone()
+    {
+        StringWriter phone = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(phone);
+        try
+        {
+            StartMenuSession s = StartMenuSession.WithSave();
+            s.Send("comment=ask");
+            s.player.Run("alert 0");
+            s.Send("share=record", "openweb=http://www.game-studio.example");
+            s.player.Wait(0.5f);
+            Assert.Equal(0, PlayerPrefs.GetInt("CanComment", 1));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("[Alert] Rate this game", phone.ToString());
+        Assert.Contains("[Store] product page", phone.ToString());
+        Assert.Contains("[Share] This is my record in ASTRAL", phone.ToString());
+        Assert.Contains("[OpenURL] http://www.game-studio.example", phone.ToString());
+    }
+
+    [Fact]
+    public void GoingBackAsksAndQuits()
+    {
+        StartMenuSession s = StartMenuSession.WithSave("Gold:70");
+        s.Send("go_back");
+        Assert.Equal("Quit Game?", s.Text("Canvas/Window/Message"));
+        s.player.Run("click Canvas/Window/TwoButtons/Yes");
+        Assert.True(s.player.HasQuit);
+    }
+
+    [Fact]
+    public void TesterCheatAndResetRewriteTheSaveAndQuit()
+    {
+        StartMenuSession s = StartMenuSession.WithSave("Gold:70");
+        s.Send("tester=cheat");
+        Assert.True(s.player.HasQuit);
+        s = s.Restart();
+        Assert.Equal("0799999", s.Text("Canvas/Top/Gold"));
+        Assert.Contains("Supergold:7999", s.Save());
+        s.Send("tester=reset");
+        Assert.True(s.player.HasQuit);
+        Assert.Contains("Gold:0", s.Save());
+        Assert.Contains("Chapter:1_1_1_0_0_0_0_0_0", s.Save());
+    }
+}
