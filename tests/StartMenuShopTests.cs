@@ -39,14 +39,17 @@ public class StartMenuShopTests
     }
 
     [Fact]
-    public void HeroIsBoughtOnceItsAchievementIsDoneAndThenSelected()
+    public void HeroIsRefusedWhenCrystalsRunShortThenBoughtAndSelected()
     {
-        StartMenuSession s = StartMenuSession.WithSave("Supergold:60", "Achievement:1_@");
-        s.Send("buy_hero=1");
+        StartMenuSession s = StartMenuSession.WithSave("Supergold:30", "Achievement:1_10");
+        s.Send("buy_hero=1").player.Wait(1f);
+        Assert.Equal("Star Crystals are insufficient.", s.Text("Canvas/Window/Message"));
+        Assert.Equal("BUY", s.Text("Canvas/Hero/HeroInfo/Buy"));
+        s.Send("get_reward_achievement=0", "buy_hero=1");
         Assert.NotNull(GameObject.Find("Canvas/Hero/Doll1"));
         Assert.Contains("Hero:2_1_0_0", s.Save());
         Assert.Contains("SelectedHero:2", s.Save());
-        Assert.Contains("Supergold:10", s.Save());
+        Assert.Contains("Supergold:0", s.Save());
         s.Send("select_hero=0");
         Assert.Contains("SelectedHero:1", s.Save());
     }

@@ -83,10 +83,7 @@ namespace UnityPlayer
             mode.onValueChanged.AddListener(levelPanel.OnModeToggleChanged);
             UIComponent_Level[] levels = Enumerable.Range(1, 9).Select(i => Add<UIComponent_Level>("Level" + i, levelPanel.transform)).ToArray();
             foreach (UIComponent_Level level in levels)
-            {
-                level.cachedObj = level.gameObject;
                 level.gameObject.AddComponent<Button>().onClick.AddListener(level.OnClick);
-            }
             Set(levelPanel, "cacheObject", levelPanel.gameObject, "modeToggle", mode, "levels", levels);
 
             AdvancedScrollLayoutWithFading heroes = Add<AdvancedScrollLayoutWithFading>("HeroList", pages["Hero"].transform);
