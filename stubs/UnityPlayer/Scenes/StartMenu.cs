@@ -41,57 +41,86 @@ namespace UnityPlayer
             canvas.gameObject.AddComponent<UINavigateBook>().allPages = pages.Values.ToArray();
 
             Transform top = Node("Top", root).transform;
-            UITextNumber gold = Number("Gold", top), crystals = Number("Crystals", top);
+            Set(ui, "textGoldCount", Number("Gold", top), "textSuperGoldCount", Number("Crystals", top), "textPlayTime", Add<Text>("Energy", top),
+                "imagePlayTimeProgress", Add<Image>("EnergyBar", top));
             Sender("Back", pages["Main"].transform, "go_back").gameObject.AddComponent<UiBackspaceKey>();
+            Tasks(ui, pages);
+            Shop(ui, pages);
+            Chapters(ui, pages);
+            Heroes(ui, pages["Hero"].transform);
+            Settings(ui, pages["Setting"].transform);
+            Windows(ui, canvas);
+            Set(Tag("NewTags", Tag("Shop", Tag("Armor")), Tag("Hero"), Tag("Task", Tag("DailyTasks"), Tag("LevelTasks"), Tag("EventTasks")),
+                Tag("Setting", Tag("Achievements"))), "isRoot", true).transform.SetParent(root, false);
+        }
 
-            AdvancedScrollLayout daily = Add<AdvancedScrollLayout>("DailyTaskList", pages["Tasks"].transform);
+        // Daily, event and level tasks and achievements; the last two are found by name (UIComponentSearcher).
+        private static void Tasks(UIController _ui, Dictionary<string, UINavigatePage> _pages)
+        {
+
+            AdvancedScrollLayout daily = Add<AdvancedScrollLayout>("DailyTaskList", _pages["Tasks"].transform);
             UIComponent_DailyTask dailyRow = Row<UIComponent_DailyTask>(daily);
             TaskRow(dailyRow, dailyRow.OnClick);
-            AdvancedScrollLayout events = Add<AdvancedScrollLayout>("EventTaskList", pages["Tasks"].transform);
+            AdvancedScrollLayout events = Add<AdvancedScrollLayout>("EventTaskList", _pages["Tasks"].transform);
             UIComponent_EventTask eventRow = Row<UIComponent_EventTask>(events);
             TaskRow(eventRow, eventRow.OnClick);
-            AdvancedScrollLayout levelTasks = Add<AdvancedScrollLayout>("LevelTaskList", pages["LevelTasks"].transform);
+            AdvancedScrollLayout levelTasks = Add<AdvancedScrollLayout>("LevelTaskList", _pages["LevelTasks"].transform);
             UIComponent_LevelTask levelTaskRow = Row<UIComponent_LevelTask>(levelTasks);
             TaskRow(levelTaskRow, levelTaskRow.OnClick);
-            AdvancedScrollLayout achievements = Add<AdvancedScrollLayout>("AchievementList", pages["Achievements"].transform);
+            AdvancedScrollLayout achievements = Add<AdvancedScrollLayout>("AchievementList", _pages["Achievements"].transform);
             UIComponent_Achievement achievementRow = Row<UIComponent_Achievement>(achievements);
             TaskRow(achievementRow, achievementRow.OnClick);
-            Set(canvas.gameObject.AddComponent<UIComponentSearcher>(), "toAdd", new UIComponent[] { Searchable(levelTasks, "LEVELTASKLIST"), Searchable(achievements, "ACHIEVEMENTLIST") });
+            Set(_ui.gameObject.AddComponent<UIComponentSearcher>(), "toAdd", new UIComponent[] { Searchable(levelTasks, "LEVELTASKLIST"), Searchable(achievements, "ACHIEVEMENTLIST") });
+            Set(_ui, "layoutDailyTask", daily, "layoutEventTask", events, "layoutLevelTask", levelTasks, "layoutAchievement", achievements);
+        }
 
-            AdvancedScrollLayout armors = Add<AdvancedScrollLayout>("ArmorList", pages["Armor"].transform);
+        // Armors, goods and the bank.
+        private static void Shop(UIController _ui, Dictionary<string, UINavigatePage> _pages)
+        {
+            AdvancedScrollLayout armors = Add<AdvancedScrollLayout>("ArmorList", _pages["Armor"].transform);
             UIComponent_Armor armorRow = Row<UIComponent_Armor>(armors);
             Button buy = Button("Buy", armorRow.transform, armorRow.OnBuyClick), spellBuy = Button("SpellBuy", armorRow.transform, armorRow.OnSpellBuyClick);
             Set(armorRow, "buttonBuy", buy, "textButtonBuy", buy.gameObject.AddComponent<Text>(), "textPrice", Number("Price", armorRow.transform),
                 "buttonSpellBuy", spellBuy, "textButtonSpellBuy", spellBuy.gameObject.AddComponent<Text>(), "imageStars", Enumerable.Range(1, 5).Select(i => Add<Image>("Star" + i, armorRow.transform)).ToArray());
-            AdvancedScrollLayout goods = Add<AdvancedScrollLayout>("GoodsList", pages["Shop"].transform);
+            AdvancedScrollLayout goods = Add<AdvancedScrollLayout>("GoodsList", _pages["Shop"].transform);
             UIComponent_Goods goodsRow = Row<UIComponent_Goods>(goods);
             goodsRow.gameObject.AddComponent<Button>().onClick.AddListener(goodsRow.OnClick);
             Set(goodsRow, "textPrice", Number("Price", goodsRow.transform));
-            AdvancedScrollLayout bank = Add<AdvancedScrollLayout>("BankList", pages["Bank"].transform);
+            AdvancedScrollLayout bank = Add<AdvancedScrollLayout>("BankList", _pages["Bank"].transform);
             UIComponent_Bank bankRow = Row<UIComponent_Bank>(bank);
             Set(bankRow, "objButton", Button("Buy", bankRow.transform, bankRow.OnClick));
+            Set(_ui, "layoutArmorList", armors, "layoutGoodsList", goods, "layoutBankList", bank);
+        }
 
-            AdvancedScrollLayoutWithFading chapters = Add<AdvancedScrollLayoutWithFading>("ChapterList", pages["Chapters"].transform);
+        // Chapters and the level panel of the chapter picked, story or epic.
+        private static void Chapters(UIController _ui, Dictionary<string, UINavigatePage> _pages)
+        {
+            AdvancedScrollLayoutWithFading chapters = Add<AdvancedScrollLayoutWithFading>("ChapterList", _pages["Chapters"].transform);
             UIComponent_Chapter chapterRow = Row<UIComponent_Chapter>(chapters);
             chapterRow.gameObject.AddComponent<Button>().onClick.AddListener(chapterRow.OnClick);
-            chapters.fadingPanels = Add<UIFadingPanel_Chapter>("ChapterInfo", pages["Chapters"].transform);
+            chapters.fadingPanels = Add<UIFadingPanel_Chapter>("ChapterInfo", _pages["Chapters"].transform);
             chapters.onCenteredObjChanged = new UnityEventInt();
-            Sender("Endless", pages["Chapters"].transform, "switchmode=endless");
-            UIComponent_LevelPanel levelPanel = pages["Levels"].gameObject.AddComponent<UIComponent_LevelPanel>();
-            pages["Levels"].gameObject.SetActive(false);
+            Sender("Endless", _pages["Chapters"].transform, "switchmode=endless");
+            UIComponent_LevelPanel levelPanel = _pages["Levels"].gameObject.AddComponent<UIComponent_LevelPanel>();
+            _pages["Levels"].gameObject.SetActive(false);
             Toggle mode = Add<Toggle>("Mode", levelPanel.transform);
             mode.onValueChanged.AddListener(levelPanel.OnModeToggleChanged);
             UIComponent_Level[] levels = Enumerable.Range(1, 9).Select(i => Add<UIComponent_Level>("Level" + i, levelPanel.transform)).ToArray();
             foreach (UIComponent_Level level in levels)
                 level.gameObject.AddComponent<Button>().onClick.AddListener(level.OnClick);
             Set(levelPanel, "cacheObject", levelPanel.gameObject, "modeToggle", mode, "levels", levels);
+            Set(_ui, "layoutChapterList", chapters, "panelLevel", levelPanel);
+        }
 
-            AdvancedScrollLayoutWithFading heroes = Add<AdvancedScrollLayoutWithFading>("HeroList", pages["Hero"].transform);
+        // Heroes, the centred hero's panel, the armor window and the dolls of bought heroes.
+        private static void Heroes(UIController _ui, Transform _page)
+        {
+            AdvancedScrollLayoutWithFading heroes = Add<AdvancedScrollLayoutWithFading>("HeroList", _page);
             UIComponent_Hero heroRow = Row<UIComponent_Hero>(heroes);
             Toggle heroToggle = heroRow.gameObject.AddComponent<Toggle>();
             heroToggle.group = heroes.gameObject.AddComponent<ToggleGroup>();
             heroToggle.onValueChanged.AddListener(heroRow.OnClickSelection);
-            UIFadingPanel_Hero heroInfo = Add<UIFadingPanel_Hero>("HeroInfo", pages["Hero"].transform);
+            UIFadingPanel_Hero heroInfo = Add<UIFadingPanel_Hero>("HeroInfo", _page);
             Set(heroInfo, "textBuyButton", Button("Buy", heroInfo.transform, () => heroes.CommandObjectToDo("buy")).gameObject.AddComponent<Text>());
             Button("Armor", heroInfo.transform, () => heroes.CommandObjectToDo("show_armorwindow"));
             Button("Spell", heroInfo.transform, () => heroes.CommandObjectToDo("show_spell"));
@@ -100,7 +129,7 @@ namespace UnityPlayer
             SelectWhenCenter select = heroes.gameObject.AddComponent<SelectWhenCenter>();
             select.heroIconsLayout = heroes;
             heroes.onCenteredObjChanged.AddListener(select.OnCenterChanged);
-            UIComponent_ArmorWindow armorWindow = Add<UIComponent_ArmorWindow>("ArmorWindow", pages["Hero"].transform, false);
+            UIComponent_ArmorWindow armorWindow = Add<UIComponent_ArmorWindow>("ArmorWindow", _page, false);
             AdvancedScrollLayout armorIcons = Add<AdvancedScrollLayout>("ArmorIconList", armorWindow.transform);
             armorIcons.defaultCopy = 4;
             UIComponent_ArmorWindowNode armorIcon = Row<UIComponent_ArmorWindowNode>(armorIcons);
@@ -110,25 +139,35 @@ namespace UnityPlayer
             armorToggle.onValueChanged.AddListener(armorIcon.OnActive);
             Set(armorIcon, "toggle", armorToggle, "cachedObject", armorIcon.gameObject);
             Set(armorWindow, "cacheObject", armorWindow.gameObject, "toggleGroup", armorToggle.group, "layoutArmorIconList", armorIcons);
+            Set(_ui, "layoutHeroList", heroes, "panelArmorWindow", armorWindow, "dolls", new GameObject[] { Node("Doll0", _page, false), Node("Doll1", _page, false) });
+        }
 
-            Transform setting = pages["Setting"].transform;
+        // The GameSetting sliders, the record and the buttons that send the commands without a sender in the code.
+        private static void Settings(UIController _ui, Transform _page)
+        {
             for (int i = 0; i < settingKeys.Length; i++)
             {
-                GameSettingSlider s = Add<GameSettingSlider>(settingKeys[i], setting);
+                GameSettingSlider s = Add<GameSettingSlider>(settingKeys[i], _page);
                 s.referencedKey = settingKeys[i];
                 s.slider = Add<Slider>("Slider", s.transform);
                 s.slider.maxValue = new int[] { 100, 1, 3, 1, 60, 90 }[i];
                 s.slider.wholeNumbers = true;
                 s.value = Add<Text>("Value", s.transform);
             }
-            Sender("Tutorial", setting, "begin_education=Missions");
-            Sender("Rate", setting, "comment=ask");
-            Sender("Share", setting, "share=record");
-            Sender("Website", setting, "openweb=http://www.game-studio.example");
-            Sender("Restore", setting, "restore");
-            Sender("Reset", setting, "tester=reset");
-            Sender("Cheat", setting, "tester=cheat");
+            Sender("Tutorial", _page, "begin_education=Missions");
+            Sender("Rate", _page, "comment=ask");
+            Sender("Share", _page, "share=record");
+            Sender("Website", _page, "openweb=http://www.game-studio.example");
+            Sender("Restore", _page, "restore");
+            Sender("Reset", _page, "tester=reset");
+            Sender("Cheat", _page, "tester=cheat");
+            Set(_ui, "panelRecord", Add<UIComponent_Record>("Record", _page));
+        }
 
+        // The message window, the tutorial, the overlays and the energy window.
+        private static void Windows(UIController _ui, Canvas _canvas)
+        {
+            Transform root = _canvas.transform;
             UIComponent_Window window = Add<UIComponent_Window>("Window", root, false);
             GameObject icon = Node("IconMessage", window.transform), message = Node("Message", window.transform);
             GameObject one = Node("OneButton", window.transform), two = Node("TwoButtons", window.transform);
@@ -143,10 +182,10 @@ namespace UnityPlayer
             UIComponent_Education education = Add<UIComponent_Education>("Education", root, false);
             Text must = Add<Text>("Must", education.transform, false), simple = Add<Text>("Simple", education.transform, false);
             Text dialogue = Add<Text>("Dialogue", education.transform, false);
-            Set(education, "rootCanvas", canvas, "objTextMust", must.gameObject, "textDiscMust", must, "objTextSimple", simple.gameObject, "textDiscSimple", simple,
+            Set(education, "rootCanvas", _canvas, "objTextMust", must.gameObject, "textDiscMust", must, "objTextSimple", simple.gameObject, "textDiscSimple", simple,
                 "objTextDialogue", dialogue.gameObject, "textDiscDialogue", dialogue);
             UIComponent_FocusBackGround focus = Add<UIComponent_FocusBackGround>("FocusBG", root, false);
-            Set(focus, "cachedObject", focus.gameObject, "root", canvas, "rootTrans", root);
+            Set(focus, "cachedObject", focus.gameObject, "root", _canvas, "rootTrans", root);
             UIComponent_LoadingBG loading = Add<UIComponent_LoadingBG>("LoadingBG", root, false);
             UIEffect_Alpha fade = loading.gameObject.AddComponent<UIEffect_Alpha>();
             fade.connectedObj = loading.gameObject;
@@ -156,16 +195,9 @@ namespace UnityPlayer
             Button("Yes", charge.transform, charge.OnClickYes);
             Button("No", charge.transform, charge.OnClickNo);
 
-            Set(ui, "textGoldCount", gold, "textSuperGoldCount", crystals, "textPlayTime", Add<Text>("Energy", top), "imagePlayTimeProgress", Add<Image>("EnergyBar", top),
-                "layoutDailyTask", daily, "layoutEventTask", events, "layoutLevelTask", levelTasks, "layoutAchievement", achievements, "layoutArmorList", armors,
-                "layoutGoodsList", goods, "layoutBankList", bank, "layoutChapterList", chapters, "layoutHeroList", heroes,
-                "panelLevel", levelPanel, "panelRecord", Add<UIComponent_Record>("Record", setting), "panelArmorWindow", armorWindow, "panelWindow", window,
-                "education", education, "focusBG", focus, "loadingBG", loading, "adsBar", Add<UIComponent_AdsBar>("AdsBar", root), "chargeWindow", charge,
-                "syncingView", Add<UIComponent>("SyncingView", root, false), "promotionWindow", Add<UIComponent_PromotionWindow>("PromotionWindow", root),
-                "dangerView", Add<UIComponent_DangerView>("DangerView", root),
-                "dolls", new GameObject[] { Node("Doll0", pages["Hero"].transform, false), Node("Doll1", pages["Hero"].transform, false) });
-            Set(Tag("NewTags", Tag("Shop", Tag("Armor")), Tag("Hero"), Tag("Task", Tag("DailyTasks"), Tag("LevelTasks"), Tag("EventTasks")),
-                Tag("Setting", Tag("Achievements"))), "isRoot", true).transform.SetParent(root, false);
+            Set(_ui, "panelWindow", window, "education", education, "focusBG", focus, "loadingBG", loading, "chargeWindow", charge,
+                "adsBar", Add<UIComponent_AdsBar>("AdsBar", root), "syncingView", Add<UIComponent>("SyncingView", root, false),
+                "promotionWindow", Add<UIComponent_PromotionWindow>("PromotionWindow", root), "dangerView", Add<UIComponent_DangerView>("DangerView", root));
         }
 
         // The list's Content and its inactive row template carrying the component the list takes from it.
