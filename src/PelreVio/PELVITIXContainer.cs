@@ -534,8 +534,11 @@ namespace PelreVio
 
         private void UnloadCurListeningTasks()
         {
-
-            
+            // the tasks load with the StartMenu, and leaving the Login page comes before it
+            if (dailyTasks == null)
+            {
+                return;
+            }
             {
                 Dictionary<int, PELVITIXNode_DailyTask>.Enumerator e = dailyTasks.GetDictionaryEnumerator();
                 while (e.MoveNext())

@@ -71,10 +71,11 @@ namespace Incoming.Net
 
         public static void Disconnect()
         {
-            if (client != null)
+            TcpClient closing = client;
+            client = null;
+            if (closing != null)
             {
-                client.Close();
-                client = null;
+                closing.Close();
             }
             lock (received)
             {
