@@ -837,6 +837,11 @@ namespace PelreVio
                         curSelectedAccountCacheIndex = 0;
                         MessageExchanger.SendToUI("select_accountcache=" + accountCaches[curSelectedAccountCacheIndex].account);
                     }
+                    else if (curSelectedAccountCacheIndex == accountCaches.Count)
+                    {
+                        // the selected account was the last one, which the removal moved into the freed place
+                        curSelectedAccountCacheIndex = index;
+                    }
                     break;
                 case "selectcache":
                     curSelectedAccountCacheIndex = int.Parse(commandList[1]);

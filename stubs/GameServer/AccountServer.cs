@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 /// <summary>
 /// Answers "Register=account;md5" and "Login=account;md5", one UTF-8 line each way, and keeps the
@@ -35,7 +36,7 @@ public sealed class AccountServer
     public void Start()
     {
         listener.Start();
-        Accept();
+        _ = Accept();
     }
 
     public void Stop()
@@ -43,13 +44,13 @@ public sealed class AccountServer
         listener.Stop();
     }
 
-    private async void Accept()
+    private async Task Accept()
     {
         try
         {
             while (true)
             {
-                Serve(await listener.AcceptTcpClientAsync());
+                _ = Serve(await listener.AcceptTcpClientAsync().ConfigureAwait(false));
             }
         }
         catch (Exception)
@@ -58,7 +59,7 @@ public sealed class AccountServer
         }
     }
 
-    private async void Serve(TcpClient _client)
+    private async Task Serve(TcpClient _client)
     {
         using (_client)
         {
@@ -66,10 +67,10 @@ public sealed class AccountServer
             {
                 StreamReader reader = new StreamReader(_client.GetStream(), Encoding.UTF8);
                 string line;
-                while ((line = await reader.ReadLineAsync()) != null)
+                while ((line = await reader.ReadLineAsync().ConfigureAwait(false)) != null)
                 {
                     byte[] reply = Encoding.UTF8.GetBytes(Answer(line) + "\n");
-                    await _client.GetStream().WriteAsync(reply, 0, reply.Length);
+                    await _client.GetStream().WriteAsync(reply, 0, reply.Length).ConfigureAwait(false);
                 }
             }
             catch (IOException)

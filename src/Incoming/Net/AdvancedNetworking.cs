@@ -40,7 +40,7 @@ namespace Incoming.Net
         {
             if (client != null)
             {
-                Receive(client, connecting);
+                _ = Receive(client, connecting);
             }
         }
 
@@ -49,7 +49,7 @@ namespace Incoming.Net
             return client != null && client.Connected;
         }
 
-        public static async void Send(string _message)
+        public static void Send(string _message)
         {
             TcpClient target = client;
             if (target == null)
@@ -57,11 +57,16 @@ namespace Incoming.Net
                 Debug.LogWarning("AdvancedNetworking: not connected, dropped " + _message);
                 return;
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(_message + "\n");
+            _ = Write(target, connecting, Encoding.UTF8.GetBytes(_message + "\n"));
+        }
+
+        // Tasks rather than async void, resumed off the caller's context: nothing waits on the game's thread for them.
+        private static async Task Write(TcpClient _client, Task _connecting, byte[] _bytes)
+        {
             try
             {
-                await connecting;
-                await target.GetStream().WriteAsync(bytes, 0, bytes.Length);
+                await _connecting.ConfigureAwait(false);
+                await _client.GetStream().WriteAsync(_bytes, 0, _bytes.Length).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -83,14 +88,14 @@ namespace Incoming.Net
             }
         }
 
-        private static async void Receive(TcpClient _client, Task _connecting)
+        private static async Task Receive(TcpClient _client, Task _connecting)
         {
             try
             {
-                await _connecting;
+                await _connecting.ConfigureAwait(false);
                 StreamReader reader = new StreamReader(_client.GetStream(), Encoding.UTF8);
                 string line;
-                while ((line = await reader.ReadLineAsync()) != null)
+                while ((line = await reader.ReadLineAsync().ConfigureAwait(false)) != null)
                 {
                     lock (received)
                     {
