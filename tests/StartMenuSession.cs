@@ -20,7 +20,6 @@ public sealed class StartMenuSession
     private StartMenuSession(string _data)
     {
         data = _data;
-        Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1");
         player = Player.Boot(data);
         player.output = TextWriter.Null;
         bool loggedIn = false;
