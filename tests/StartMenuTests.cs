@@ -43,9 +43,9 @@ public class StartMenuTests
     [Fact]
     public void EnergyComesBackWhileAwayAndWhileTheMenuIsOpen()
     {
-        StartMenuSession s = StartMenuSession.WithSave(StartMenuSession.PlayTime(DateTime.Now.AddMinutes(-10), 10, 0.93f));
+        StartMenuSession s = StartMenuSession.WithSave(StartMenuSession.PlayTime(DateTime.Now.AddMinutes(-10), 10, 0.9f));
         Assert.Equal("20/120", s.Text("Canvas/Top/Energy"));
-        s.player.Wait(5f);
+        s.player.Wait(7f);
         Assert.Equal("21/120", s.Text("Canvas/Top/Energy"));
         Assert.Contains("_21_", s.SaveLine("PlayTime:"));
     }
