@@ -107,6 +107,9 @@ namespace UnityPlayer
                     case "click":
                         Click(arg);
                         break;
+                    case "type":
+                        TypeText(arg);
+                        break;
                     case "wait":
                         Wait(float.Parse(arg, CultureInfo.InvariantCulture));
                         return !EngineHost.quit;
@@ -154,12 +157,46 @@ namespace UnityPlayer
         // Clicks what is at the path, as a tap on it would: a Button's onClick, a Toggle flips.
         public void Click(string _path)
         {
-            GameObject go = GameObject.Find(_path);
+            GameObject go = Find(_path);
             IPointerClickHandler[] handlers = go == null ? new IPointerClickHandler[0] : go.GetComponents<IPointerClickHandler>();
             if (handlers.Length == 0)
                 output.WriteLine("nothing to click at " + _path);
             foreach (IPointerClickHandler h in handlers)
                 h.OnPointerClick(new PointerEventData(null));
+        }
+
+        // "type <path> <text>": enters the text into the InputField at the path and ends the edit, as typing and leaving it would.
+        public void TypeText(string _arg)
+        {
+            string[] parts = _arg.Split(new char[] { ' ' }, 2);
+            GameObject go = Find(parts[0]);
+            InputField field = go == null ? null : go.GetComponent<InputField>();
+            if (field == null)
+            {
+                output.WriteLine("nothing to type into at " + parts[0]);
+                return;
+            }
+            field.text = parts.Length > 1 ? parts[1] : string.Empty;
+            field.onEndEdit.Invoke(field.text);
+        }
+
+        // GameObject.Find, where a last segment "name[n]" is the n-th (from 0) active child of that name, as rows made from one template are.
+        public static GameObject Find(string _path)
+        {
+            int open = _path.EndsWith("]") ? _path.LastIndexOf('[') : -1;
+            int slash = _path.LastIndexOf('/');
+            if (open <= slash)
+                return GameObject.Find(_path);
+            GameObject parent = GameObject.Find(_path.Substring(0, slash));
+            string name = _path.Substring(slash + 1, open - slash - 1);
+            int index = int.Parse(_path.Substring(open + 1, _path.Length - open - 2));
+            for (int i = 0; parent != null && i < parent.transform.childCount; i++)
+            {
+                GameObject child = parent.transform.GetChild(i).gameObject;
+                if (child.name == name && child.activeInHierarchy && index-- == 0)
+                    return child;
+            }
+            return null;
         }
 
         // The active Text contents of the scene, one "path: text" a line.
