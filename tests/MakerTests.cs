@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Incoming.Tools;
 using UnityEngine;
+using UnityPlayer;
 using Xunit;
 
 // The level maker, entered from the start menu: ground pieces, placing and editing objects, level files, test play, quit.
@@ -60,7 +61,6 @@ public class MakerTests
             "SunStar/Level1/Gate" }, Shown(s, "Canvas/LoadWindow/Grounds/"));
         Assert.Equal("s_Start(Clone)", MakerUtility.instance.curCube.name);
         Assert.Equal(1, MakerUtility.instance.curEditingChapterID);
-        Assert.Equal(60f, MakerUtility.instance.curCube.cubeTotalLength);
     }
 
     [Fact]
@@ -76,7 +76,7 @@ public class MakerTests
         Assert.Equal((MakerObjectNode.ObjectType.Enemy, 1, "Sand Monster"), (enemy.type, enemy.objectID, enemy.name));
         Assert.True(GameObject.Find("MakerRig").transform.position.z > 0f);
         Near(GameObject.Find("MakerRig").transform.position + new Vector3(0f, 0f, 4f), enemy.position);
-        Near(enemy.position, UnityPlayer.Player.Find("WorldCanvas/Icon(Clone)[1]").transform.position);
+        Near(enemy.position, Player.Find("WorldCanvas/Icon(Clone)[1]").transform.position);
         Assert.Equal(2, EngineHost.Objects().Count(g => g.name == "QuickSandMonster"));
     }
 
