@@ -534,8 +534,11 @@ namespace PelreVio
 
         private void UnloadCurListeningTasks()
         {
-
-            
+            // the tasks load with the StartMenu, and leaving the Login page comes before it
+            if (dailyTasks == null)
+            {
+                return;
+            }
             {
                 Dictionary<int, PELVITIXNode_DailyTask>.Enumerator e = dailyTasks.GetDictionaryEnumerator();
                 while (e.MoveNext())
@@ -833,6 +836,11 @@ namespace PelreVio
                     {
                         curSelectedAccountCacheIndex = 0;
                         MessageExchanger.SendToUI("select_accountcache=" + accountCaches[curSelectedAccountCacheIndex].account);
+                    }
+                    else if (curSelectedAccountCacheIndex == accountCaches.Count)
+                    {
+                        // the selected account was the last one, which the removal moved into the freed place
+                        curSelectedAccountCacheIndex = index;
                     }
                     break;
                 case "selectcache":
@@ -2184,11 +2192,12 @@ namespace PelreVio
                     Handle_NextLevel();
                     break;
                 case "window_yes":
-                    if (WindowClickedYesHandler != null)
-                    {
-                        WindowClickedYesHandler();
-                    }
+                    Action yesHandler = WindowClickedYesHandler;
                     ClearWindowDelegates();
+                    if (yesHandler != null)
+                    {
+                        yesHandler();
+                    }
                     break;
                 case "window_no":
                     if (WindowClickedNoHandler != null)

@@ -46,6 +46,7 @@ namespace UnityPlayer
         public static Player Boot(string _dataDir)
         {
             EngineHost.Reset(Path.GetFullPath(_dataDir), Path.Combine(RepositoryRoot(), "src", "Resources"));
+            ResetStatics(typeof(PelreVio.PELVITIXContainer).Assembly);
             EngineHost.sceneSetups.Clear();
             EngineHost.prefabSetups.Clear();
             foreach (Type t in typeof(Player).Assembly.GetTypes())
@@ -62,6 +63,33 @@ namespace UnityPlayer
             Player player = new Player();
             player.Frames(1);
             return player;
+        }
+
+        // A boot is a new process for the game: the static fields of its scripts (singletons, event listeners, registries)
+        // start again from their initial values, a collection as a fresh empty one of its type.
+        private static Dictionary<FieldInfo, object> initialStatics;
+
+        private static void ResetStatics(Assembly _game)
+        {
+            if (initialStatics == null)
+            {
+                initialStatics = new Dictionary<FieldInfo, object>();
+                foreach (Type t in _game.GetTypes())
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!t.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
+                            initialStatics[f] = f.GetValue(null);
+                    }
+                }
+            }
+            foreach (KeyValuePair<FieldInfo, object> s in initialStatics)
+            {
+                object v = s.Value;
+                if (v != null && !(v is string) && !v.GetType().IsValueType && v.GetType().GetConstructor(Type.EmptyTypes) != null)
+                    v = Activator.CreateInstance(v.GetType());
+                s.Key.SetValue(null, v);
+            }
         }
 
         // The folder holding Game.sln, looked for above this program and above the working folder.
@@ -106,6 +134,9 @@ namespace UnityPlayer
                         break;
                     case "click":
                         Click(arg);
+                        break;
+                    case "type":
+                        TypeText(arg);
                         break;
                     case "wait":
                         Wait(float.Parse(arg, CultureInfo.InvariantCulture));
@@ -154,12 +185,46 @@ namespace UnityPlayer
         // Clicks what is at the path, as a tap on it would: a Button's onClick, a Toggle flips.
         public void Click(string _path)
         {
-            GameObject go = GameObject.Find(_path);
+            GameObject go = Find(_path);
             IPointerClickHandler[] handlers = go == null ? new IPointerClickHandler[0] : go.GetComponents<IPointerClickHandler>();
             if (handlers.Length == 0)
                 output.WriteLine("nothing to click at " + _path);
             foreach (IPointerClickHandler h in handlers)
                 h.OnPointerClick(new PointerEventData(null));
+        }
+
+        // "type <path> <text>": enters the text into the InputField at the path and ends the edit, as typing and leaving it would.
+        public void TypeText(string _arg)
+        {
+            string[] parts = _arg.Split(new char[] { ' ' }, 2);
+            GameObject go = Find(parts[0]);
+            InputField field = go == null ? null : go.GetComponent<InputField>();
+            if (field == null)
+            {
+                output.WriteLine("nothing to type into at " + parts[0]);
+                return;
+            }
+            field.text = parts.Length > 1 ? parts[1] : string.Empty;
+            field.onEndEdit.Invoke(field.text);
+        }
+
+        // GameObject.Find, where a last segment "name[n]" is the n-th (from 0) active child of that name, as rows made from one template are.
+        public static GameObject Find(string _path)
+        {
+            int open = _path.EndsWith("]") ? _path.LastIndexOf('[') : -1;
+            int slash = _path.LastIndexOf('/');
+            if (open <= slash)
+                return GameObject.Find(_path);
+            GameObject parent = GameObject.Find(_path.Substring(0, slash));
+            string name = _path.Substring(slash + 1, open - slash - 1);
+            int index = int.Parse(_path.Substring(open + 1, _path.Length - open - 2));
+            for (int i = 0; parent != null && i < parent.transform.childCount; i++)
+            {
+                GameObject child = parent.transform.GetChild(i).gameObject;
+                if (child.name == name && child.activeInHierarchy && index-- == 0)
+                    return child;
+            }
+            return null;
         }
 
         // The active Text contents of the scene, one "path: text" a line.
