@@ -144,6 +144,37 @@ public class MakerTests
     }
 
     [Fact]
+    public void TestPlayRunsTheLevelWithItsObjectsOnTheGroundAndComesBack()
+    {
+        StartMenuSession s = Maker();
+        Run(s, "doubletap", "swipe down", "doubletap", "click WorldCanvas/Icon(Clone)[1]", "click Canvas/EditingWindow/Palette/Unit(Clone)[2]",
+            "click Canvas/EditingWindow/Done");
+        Vector3[] placed = Nodes().Select(n => n.position).ToArray();
+        Run(s, "click Canvas/Tools/Test");
+        Load(s, "1");
+        Assert.Equal(PelreVio.GameMode.MakerTest, PelreVio.PELVITIXContainer.instance.curGameMode);
+        // the first pieces are laid while the objects still load; the ones laid as the hero runs on carry them
+        for (int i = 0; i < 600 && Active<PelreVio.CollectiveItem>().Length == 0; i++)
+            s.player.Frames(1);
+        PelreVio.CollectiveItem item = Assert.Single(Active<PelreVio.CollectiveItem>());
+        PelreVio.Enemy enemy = Assert.Single(Active<PelreVio.Enemy>());
+        PelreVio.GroundCube cube = Active<PelreVio.GroundCube>().Single(c => c.cubeStartLength + 4f == item.standingDistance);
+        Assert.Equal(("@Temp.bytes", 1), (cube.key, item.id));
+        Assert.IsType<PelreVio.Enemies.Enemy_SandMonster>(enemy);
+        Near(cube.transform.TransformPoint(placed[0]), item.transform.position);
+        Near(cube.transform.TransformPoint(placed[1]), enemy.transform.position);
+
+        Run(s, "send back");
+        Load(s, "Maker");
+        Assert.Empty(Nodes());
+    }
+
+    private static T[] Active<T>() where T : Component
+    {
+        return EngineHost.Objects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+    }
+
+    [Fact]
     public void QuittingKeepsTheWorkInTheTempFileAndGoesBackToTheStartMenu()
     {
         StartMenuSession s = Maker();
