@@ -4,13 +4,12 @@ using UnityEngine;
 namespace PelreVio
 {
     /// <summary>
-    /// An item on the track (Items/ prefabs). The player picking it up casts its spell on the player. Every item
-    /// but the star is an astral (StatisticsController counts it as one): the player's extra astrals come with it,
-    /// or the player's override item spell expends it instead.
+    /// An item on the track (Items/ prefabs). The player picking it up casts its spell on the player;
+    /// an astral also adds to the run's astrals, or casts the player's override item spell instead.
     /// </summary>
     public class CollectiveItem : MonoBehaviour
     {
-        private const int starID = 1;
+        private const int astralID = 1;
 
         public static event Action<CollectiveItem> OnItemCollected;
 
@@ -39,7 +38,7 @@ namespace PelreVio
             gameObject.SetActive(true);
         }
 
-        //astrals gained besides those picked up (which OnItemCollected counts), with the player's extra astrals
+        //astrals gained outside of picking one up
         public static void AddAstral(int _value)
         {
             StatisticsController.instance.goldCollected += Player.instance.CollectAstral(_value);
@@ -53,7 +52,7 @@ namespace PelreVio
             if (player == null || _collider.GetComponent<Player>() != player)
                 return;
 
-            if (id != starID && player.overrideItemSpellID != 0)
+            if (id == astralID && player.overrideItemSpellID != 0)
             {
                 PELVITIXContainer.CastSpell(player.overrideItemSpellID, gameObject, player, player.overrideItemSpellParam);
                 CollectiveItemContainer.instance.PlayAudioBurst();
@@ -61,11 +60,11 @@ namespace PelreVio
             else
             {
                 PELVITIXContainer.CastSpell(toCastSpellID, gameObject, player, spellParam);
-                if (id != starID)
-                    AddAstral(0);
-                if (OnItemCollected != null)
-                    OnItemCollected(this);
+                if (id == astralID)
+                    AddAstral(spellParam);
             }
+            if (OnItemCollected != null)
+                OnItemCollected(this);
             gameObject.SetActive(false);
         }
 
