@@ -84,16 +84,23 @@ public class MainGameTests
     }
 
     [Fact]
-    public void DeathThenResurrectionIsRefusedWithoutCrystalsOrAFinishedAd()
+    public void DeathThenResurrectionByCrystalsThenRefusedWhenShortOrTheAdIsNotFinished()
     {
-        StartMenuSession menu = StartMenuSession.FirstStart();
+        StartMenuSession menu = StartMenuSession.WithSave("Supergold:15");
         Player p = Play(menu, "story", "1_1");
         RunTo(p, firstMonster);
         p.Frames(2);
         Assert.Equal(0, Hero.curHp);
         Assert.Equal(GameState.PlayerDead, GameStateController.instance.currentGameState);
-        p.Wait(3.5f);
-        Assert.Equal("FAILED", menu.Text("Canvas/Report/TextTitle"));
+        p.Run("send resurrect=crystal");
+        p.Wait(7f);
+        Assert.Equal(Hero.hp, Hero.curHp);
+        Assert.Equal(GameState.DefaultCombating, GameStateController.instance.currentGameState);
+        Assert.Equal(5, PELVITIXContainer.instance.crystal);
+
+        // back in the middle lane, the hero runs into the monster again; the next resurrection costs 20
+        RunTo(p, firstMonster);
+        WaitFor(menu, "Canvas/Report/TextTitle", "FAILED");
         p.Run("click Canvas/Report/End/Resurrect/Crystal");
         p.Run("click Canvas/Report/End/Resurrect/Ads");
         p.Wait(0.5f);
@@ -111,23 +118,8 @@ public class MainGameTests
         p.Wait(7f);
         Assert.Equal(Hero.hp, Hero.curHp);
         Assert.Equal(GameState.DefaultCombating, GameStateController.instance.currentGameState);
-        Assert.True(Hero.DistanceHasRan < firstMonster);
-    }
-
-    [Fact]
-    public void DeathThenResurrectionByCrystalsPaysThem()
-    {
-        StartMenuSession menu = StartMenuSession.WithSave("Supergold:50");
-        Player p = Play(menu, "story", "1_1");
-        RunTo(p, firstMonster);
-        p.Frames(2);
-        Assert.Equal(0, Hero.curHp);
-        p.Run("send resurrect=crystal");
-        p.Wait(7f);
-        Assert.Equal(Hero.hp, Hero.curHp);
-        Assert.Equal(GameState.DefaultCombating, GameStateController.instance.currentGameState);
-        Assert.Equal(40, PELVITIXContainer.instance.crystal);
-        Assert.Contains("Supergold:40", menu.Save());
+        Assert.Equal(2, PELVITIXContainer.instance.curResurrectCount);
+        Assert.Contains("Supergold:5", menu.Save());
     }
 
     [Fact]
