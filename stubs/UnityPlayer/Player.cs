@@ -127,10 +127,7 @@ namespace UnityPlayer
                 switch (parts[0])
                 {
                     case "send":
-                        // MessageExchanger.SendToSystem(arg); found at run time while MessageExchanger.cs is out of the build.
-                        Type exchanger = Type.GetType("MessageExchanger, Assembly-CSharp");
-                        if (exchanger != null)
-                            exchanger.GetMethod("SendToSystem").Invoke(null, new object[] { arg });
+                        MessageExchanger.SendToSystem(arg);
                         break;
                     case "click":
                         Click(arg);

@@ -25,6 +25,7 @@ namespace UnityPlayer
         {
             Set(new GameObject("GameSetting").AddComponent<GameSetting>(), "settingKeys", settingKeys, "defaultValues", new int[] { 100, 1, 1, 1, 60, 45 });
             new GameObject("InputController").AddComponent<InputController>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
             Canvas canvas = Add<Canvas>("Canvas", null);
             canvas.tag = "MainCanvas";
             Transform root = canvas.transform;
