@@ -26,8 +26,6 @@ namespace Incoming.Net
             Disconnect();
             if (instance == null)
             {
-                // a new runner (a new game world) starts without the listeners of the last one
-                OnReceived = null;
                 GameObject temp = new GameObject("AdvancedNetworking");
                 DontDestroyOnLoad(temp);
                 instance = temp.AddComponent<AdvancedNetworking>();

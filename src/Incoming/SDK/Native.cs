@@ -28,10 +28,6 @@ namespace Incoming.SDK
         {
             if (instance == null)
             {
-                // a new bridge (a new game world) starts without the listeners of the last one
-                OnShopRefreshed = null;
-                OnBuy = null;
-                OnAlertViewClicked = null;
                 GameObject temp = new GameObject("Native");
                 DontDestroyOnLoad(temp);
                 instance = temp.AddComponent<Native>();
