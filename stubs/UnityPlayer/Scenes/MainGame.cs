@@ -144,14 +144,5 @@ namespace UnityPlayer
                 "focusBG", focus, "loadingBG", loading, "adsBar", Add<UIComponent_AdsBar>("AdsBar", root), "dangerView", danger,
                 "resurrectPanel", resurrect, "damageTextTemplate", damageText);
         }
-
-        // A button that sends _command to the system, as the scene's buttons do through UIComponent.BroadCastCommand.
-        private static Button Sender(string _name, Transform _parent, string _command)
-        {
-            UIComponent_Simple sender = Add<UIComponent_Simple>(_name, _parent);
-            Button b = sender.gameObject.AddComponent<Button>();
-            b.onClick.AddListener(() => sender.BroadCastCommand(_command));
-            return b;
-        }
     }
 }

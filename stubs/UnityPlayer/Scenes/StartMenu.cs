@@ -234,15 +234,6 @@ namespace UnityPlayer
             return c;
         }
 
-        // A button that sends _command to the system, as the scene's buttons do through UIComponent.BroadCastCommand.
-        private static Button Sender(string _name, Transform _parent, string _command)
-        {
-            UIComponent_Simple sender = Add<UIComponent_Simple>(_name, _parent);
-            Button b = sender.gameObject.AddComponent<Button>();
-            b.onClick.AddListener(() => sender.BroadCastCommand(_command));
-            return b;
-        }
-
         private static UINewTag Tag(string _name, params UINewTag[] _children)
         {
             UINewTag tag = Add<UINewTag>(_name, null);
