@@ -117,16 +117,7 @@ namespace UnityPlayer
             Sender("Restart", report.transform, "restart");
             Sender("Back", report.transform, "back");
 
-            UIComponent_Window window = Add<UIComponent_Window>("Window", root, false);
-            GameObject icon = Node("IconMessage", window.transform), message = Node("Message", window.transform);
-            GameObject one = Node("OneButton", window.transform), two = Node("TwoButtons", window.transform);
-            UnityEngine.Events.UnityAction yes = () => { window.ReceiveThisCommand("hide"); window.OnClickYes(); };
-            UnityEngine.Events.UnityAction no = () => { window.ReceiveThisCommand("hide"); window.OnClickNo(); };
-            Set(window, "objPanel", window.gameObject, "objPanelIconMessage", icon, "objPanelNoIconMessage", message,
-                "objPanelOneButton", one, "objPanelTwoButton", two, "textMessageOfIcon", icon.AddComponent<Text>(), "textMessageOfNoIcon", message.AddComponent<Text>(),
-                "textYesButtonOfOneButton", Button("Yes", one.transform, yes).gameObject.AddComponent<Text>(),
-                "textYesButtonOfTwoButton", Button("Yes", two.transform, yes).gameObject.AddComponent<Text>(),
-                "textNoButtonOfTwoButton", Button("No", two.transform, no).gameObject.AddComponent<Text>());
+            UIComponent_Window window = Window(root);
 
             UIComponent_LoadingBG loading = Add<UIComponent_LoadingBG>("LoadingBG", root, false);
             UIEffect_Alpha fade = loading.gameObject.AddComponent<UIEffect_Alpha>();

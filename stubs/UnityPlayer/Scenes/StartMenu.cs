@@ -169,16 +169,7 @@ namespace UnityPlayer
         private static void Windows(UIController _ui, Canvas _canvas)
         {
             Transform root = _canvas.transform;
-            UIComponent_Window window = Add<UIComponent_Window>("Window", root, false);
-            GameObject icon = Node("IconMessage", window.transform), message = Node("Message", window.transform);
-            GameObject one = Node("OneButton", window.transform), two = Node("TwoButtons", window.transform);
-            UnityAction yes = () => { window.ReceiveThisCommand("hide"); window.OnClickYes(); };
-            UnityAction no = () => { window.ReceiveThisCommand("hide"); window.OnClickNo(); };
-            Set(window, "objPanel", window.gameObject, "objPanelIconMessage", icon, "objPanelNoIconMessage", message,
-                "objPanelOneButton", one, "objPanelTwoButton", two, "textMessageOfIcon", icon.AddComponent<Text>(), "textMessageOfNoIcon", message.AddComponent<Text>(),
-                "textYesButtonOfOneButton", Button("Yes", one.transform, yes).gameObject.AddComponent<Text>(),
-                "textYesButtonOfTwoButton", Button("Yes", two.transform, yes).gameObject.AddComponent<Text>(),
-                "textNoButtonOfTwoButton", Button("No", two.transform, no).gameObject.AddComponent<Text>());
+            UIComponent_Window window = Window(root);
 
             UIComponent_Education education = Add<UIComponent_Education>("Education", root, false);
             Text must = Add<Text>("Must", education.transform, false), simple = Add<Text>("Simple", education.transform, false);
