@@ -101,19 +101,19 @@ public class MainGameTests
         // back in the middle lane, the hero runs into the monster again; the next resurrection costs 20
         RunTo(p, firstMonster);
         WaitFor(menu, "Canvas/Report/TextTitle", "FAILED");
-        p.Run("click Canvas/Report/End/Resurrect/Crystal");
-        p.Run("click Canvas/Report/End/Resurrect/Ads");
+        p.Run("click Canvas/Report/End/Tips/Resurrect/Crystal");
+        p.Run("click Canvas/Report/End/Tips/Resurrect/Ads");
         p.Wait(0.5f);
         Assert.Equal(0, Hero.curHp);
         Assert.Null(menu.Text("Canvas/Window/Message"));
         Advertisement.adReady = true;
-        p.Run("click Canvas/Report/End/Resurrect/Ads");
+        p.Run("click Canvas/Report/End/Tips/Resurrect/Ads");
         Advertisement.EndShow(ShowResult.Skipped);
         p.Wait(0.5f);
         Assert.Equal("您并没有完整观看该广告", menu.Text("Canvas/Window/Message"));
         Assert.Equal(0, Hero.curHp);
         Advertisement.adReady = true;
-        p.Run("click Canvas/Report/End/Resurrect/Ads");
+        p.Run("click Canvas/Report/End/Tips/Resurrect/Ads");
         Advertisement.EndShow(ShowResult.Finished);
         p.Wait(7f);
         Assert.Equal(Hero.hp, Hero.curHp);
@@ -129,6 +129,7 @@ public class MainGameTests
         Player p = Play(menu, "story", "1_1");
         p.Run("swipe left");
         WaitFor(menu, "Canvas/Report/TextTitle", "VICTORY");
+        Assert.DoesNotContain(EngineHost.Objects(), o => o.activeInHierarchy && o.GetComponent<BelteRia.UIComponent_ResurrectionPanel>() != null);
         string gold = StatisticsController.instance.goldCollected.ToString(), crystals = StatisticsController.instance.crystalCollected.ToString();
         WaitFor(menu, "Canvas/Report/textGold", gold);
         Assert.Equal(crystals, menu.Text("Canvas/Report/textCrystal"));

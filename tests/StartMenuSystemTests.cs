@@ -44,7 +44,7 @@ public class StartMenuSystemTests
             StartMenuSession s = StartMenuSession.WithSave();
             s.Send("comment=ask");
             s.player.Run("alert 0");
-            s.Send("share=record", "openweb=http://www.game-studio.example");
+            s.Send("share=record", "openweb=http://www.game-studio.example/news?id=7&lang=en");
             s.player.Wait(0.5f);
             Assert.Equal(0, PlayerPrefs.GetInt("CanComment", 1));
         }
@@ -55,7 +55,7 @@ public class StartMenuSystemTests
         Assert.Contains("[Alert] Rate this game", phone.ToString());
         Assert.Contains("[Store] product page", phone.ToString());
         Assert.Contains("[Share] This is my record in ASTRAL", phone.ToString());
-        Assert.Contains("[OpenURL] http://www.game-studio.example", phone.ToString());
+        Assert.Contains("[OpenURL] http://www.game-studio.example/news?id=7&lang=en", phone.ToString());
     }
 
     [Fact]
@@ -77,9 +77,10 @@ public class StartMenuSystemTests
         s = s.Restart();
         Assert.Equal("0799999", s.Text("Canvas/Top/Gold"));
         Assert.Contains("Supergold:7999", s.Save());
-        s.Send("tester=reset");
+        s.Send("get_reward_dailytask=0", "buy_goods=0", "tester=reset");
         Assert.True(s.player.HasQuit);
         Assert.Contains("Gold:0", s.Save());
+        Assert.DoesNotContain(s.Save(), l => l.StartsWith("Goods:") || l.StartsWith("DailyTask:"));
         Assert.Contains("Chapter:1_1_1_0_0_0_0_0_0", s.Save());
     }
 }

@@ -20,12 +20,16 @@ public class StartMenuTests
     [Fact]
     public void RewardsOfFinishedDailyLevelAchievementAndEventTasksAreClaimed()
     {
-        StartMenuSession s = StartMenuSession.WithSave("LevelTask:13_1", "Achievement:1_10");
+        StartMenuSession s = StartMenuSession.WithSave("LevelTask:13_1", "Achievement:1_10", "Achievement:2_500");
         s.Send("get_reward_dailytask=0", "get_reward_leveltask=0", "get_reward_achievement=0", "get_reward_eventtask=1");
         Assert.Equal("COMPLETED", s.Text("Canvas/Tasks/DailyTaskList/Content/1/Button"));
         Assert.Equal("0000600", s.Text("Canvas/Top/Gold"));
+        Assert.Equal("ACCEPT", s.Text("Canvas/Achievements/AchievementList/Content/2/Button"));
+        s.player.Run("click Canvas/Achievements/AchievementList/Content/2/Button");
+        Assert.Equal("COMPLETED", s.Text("Canvas/Achievements/AchievementList/Content/2/Button"));
+        Assert.Equal("130/120", s.Text("Canvas/Top/Energy"));
         Assert.Subset(new HashSet<string>(s.Save()), new HashSet<string> {
-            "Gold:600", "Supergold:20", "DailyTask:1_@", "LevelTask:13_@", "Achievement:1_@", "EventTask:2_@", "Armor:201_1_1_1" });
+            "Gold:600", "Supergold:20", "DailyTask:1_@", "LevelTask:13_@", "Achievement:1_@", "Achievement:2_@", "EventTask:2_@", "Armor:201_1_1_1" });
     }
 
     [Fact]

@@ -100,7 +100,7 @@ namespace BelteRia
                                 objButton.GetComponent<Button>().interactable = false;
                                 imageCurrency.sprite = AdvancedSpriteContainer.GetSprite("Star");
                                 break;
-                            case "@exp":
+                            case "@playtime":
                                 objProgress.SetActive(false);
                                 objButton.SetActive(true);
                                 textButton.text = "COMPLETED";
@@ -117,7 +117,7 @@ namespace BelteRia
                                 objButton.SetActive(false);
                                 imageCurrency.sprite = AdvancedSpriteContainer.GetSprite("Star");
                                 break;
-                            case "exp":
+                            case "playtime":
                                 objProgress.SetActive(true);
                                 objButton.SetActive(false);
                                 imageCurrency.sprite = AdvancedSpriteContainer.GetSprite("Power");

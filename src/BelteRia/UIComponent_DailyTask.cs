@@ -95,7 +95,7 @@ namespace BelteRia
                                 this.objButton.GetComponent<Button>().interactable = false;
                                 this.imageCurrency.sprite = AdvancedSpriteContainer.GetSprite("Star");
                                 break;
-                            case "@exp":
+                            case "@playtime":
                                 this.objProgress.SetActive(false);
                                 this.objButton.SetActive(true);
                                 this.textButton.text = "COMPLETED";
@@ -112,7 +112,7 @@ namespace BelteRia
                                 this.objButton.SetActive(false);
                                 this.imageCurrency.sprite = AdvancedSpriteContainer.GetSprite("Star");
                                 break;
-                            case "exp":
+                            case "playtime":
                                 this.objProgress.SetActive(true);
                                 this.objButton.SetActive(false);
                                 this.imageCurrency.sprite = AdvancedSpriteContainer.GetSprite("Power");

@@ -2388,6 +2388,7 @@ namespace PelreVio
                     Handle_BuyPlayTime();
                     break;
                 case "tester":
+                    toWrite.Clear();
                     if (commands[1] == "reset")
                     {
                         File.Delete(path + "SaveFile.pelvitix");
@@ -2436,6 +2437,8 @@ namespace PelreVio
                         StringBuilder sb = new StringBuilder();
                         for (int i = 1; i < commands.Length; i++)
                         {
+                            if (i > 1)
+                                sb.Append('=');
                             sb.Append(commands[i]);
                         }
 

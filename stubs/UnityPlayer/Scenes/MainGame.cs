@@ -98,19 +98,19 @@ namespace UnityPlayer
             Set(damageText.AddComponent<UIComponent_DamageText>(), "cachedTransform", damageText.transform, "parent", hud, "cachedObject", damageText,
                 "text", damageText.AddComponent<Text>());
 
-            // The report: pause, win, loss and endless results with their buttons; the resurrect panel shows again with each result.
+            // The report: pause, win, loss and endless results with their buttons; the resurrect panel shows again with each lost result's tips.
             UIComponent_ReportWindow report = Add<UIComponent_ReportWindow>("Report", root, false);
             UIEffect_Alpha reportFade = report.gameObject.AddComponent<UIEffect_Alpha>();
             reportFade.connectedObj = report.gameObject;
             reportFade.group = report.gameObject.AddComponent<CanvasGroup>();
-            GameObject end = Node("End", report.transform);
-            UIComponent_ResurrectionPanel resurrect = Add<UIComponent_ResurrectionPanel>("Resurrect", end.transform);
+            GameObject end = Node("End", report.transform), tips = Node("Tips", end.transform);
+            UIComponent_ResurrectionPanel resurrect = Add<UIComponent_ResurrectionPanel>("Resurrect", tips.transform);
             Button("Crystal", resurrect.transform, resurrect.OnClickCrystal);
             Button("Ads", resurrect.transform, resurrect.OnClickAds);
-            UIEvents showResurrect = end.AddComponent<UIEvents>();
+            UIEvents showResurrect = tips.AddComponent<UIEvents>();
             showResurrect.EventOnEnable = new UnityEngine.Events.UnityEvent();
             showResurrect.EventOnEnable.AddListener(() => resurrect.gameObject.SetActive(true));
-            Set(report, "cachedObject", report.gameObject, "objInfoEnd", end, "alpha", reportFade,
+            Set(report, "cachedObject", report.gameObject, "objInfoEnd", end, "objInfoTips", tips, "alpha", reportFade,
                 "imageStars", new[] { Add<Image>("Star1", end.transform), Add<Image>("Star2", end.transform), Add<Image>("Star3", end.transform) },
                 "objButtonContinue", Sender("Continue", report.transform, "resume").gameObject, "objButtonNextLevel", Sender("Next", report.transform, "next").gameObject,
                 "objBreakRecordTag", Add<Text>("NewRecord", end.transform).gameObject);
