@@ -39,13 +39,22 @@ public class StartMenuShopTests
     }
 
     [Fact]
-    public void HeroIsRefusedWhenCrystalsRunShortThenBoughtAndSelected()
+    public void DraggedToLockedHeroIsRefusedUntilUnlockedAndPaidThenBoughtAndSelected()
     {
-        StartMenuSession s = StartMenuSession.WithSave("Supergold:30", "Achievement:1_10");
-        s.Send("buy_hero=1").player.Wait(1f);
+        StartMenuSession s = StartMenuSession.WithSave("Supergold:60");
+        Assert.Null(s.Text("Canvas/Hero/HeroInfo/Locked/Buy"));
+        s.player.Run("drag Canvas/Hero/HeroList -100 0");
+        Assert.Equal("LOCKED", s.Text("Canvas/Hero/HeroInfo/Locked/Buy"));
+        s.player.Run("click Canvas/Hero/HeroInfo/Locked/Buy");
+        Assert.EndsWith("Monster Hunter", s.Text("Canvas/Window/IconMessage"));
+        s = StartMenuSession.WithSave("Supergold:30", "Achievement:1_10");
+        s.player.Run("drag Canvas/Hero/HeroList -100 0");
+        s.player.Run("click Canvas/Hero/HeroInfo/Locked/Buy");
         Assert.Equal("Star Crystals are insufficient.", s.Text("Canvas/Window/Message"));
-        Assert.Equal("BUY", s.Text("Canvas/Hero/HeroInfo/Buy"));
-        s.Send("get_reward_achievement=0", "buy_hero=1");
+        Assert.Equal("BUY", s.Text("Canvas/Hero/HeroInfo/Locked/Buy"));
+        s.Send("get_reward_achievement=0");
+        s.player.Run("click Canvas/Hero/HeroInfo/Locked/Buy");
+        Assert.Null(s.Text("Canvas/Hero/HeroInfo/Locked/Buy"));
         Assert.NotNull(GameObject.Find("Canvas/Hero/Doll1"));
         Assert.Contains("Hero:2_1_0_0", s.Save());
         Assert.Contains("SelectedHero:2", s.Save());

@@ -7,13 +7,18 @@ using Xunit;
 public class StartMenuSystemTests
 {
     [Fact]
-    public void SettingSliderChangesTheSettingAndItsText()
+    public void SettingSlidersChangeTheSettingsAndTheyAreKeptForTheNextStart()
     {
         StartMenuSession s = StartMenuSession.FirstStart();
-        GameObject.Find("Canvas/Setting/Music").GetComponent<GameSettingSlider>().slider.value = 40f;
+        s.player.Run("type Canvas/Setting/Music/Slider 40");
+        s.player.Run("type Canvas/Setting/Frame Rate/Slider 30");
         Assert.Equal(0.4f.ToString("p2"), s.Text("Canvas/Setting/Music/Value"));
-        Assert.Equal(40, GameSetting.GetValue("Music"));
-        Assert.Equal(40, PlayerPrefs.GetInt("Music"));
+        Assert.Equal(0.4f, DarkTonic.MasterAudio.MasterAudio.PlaylistMasterVolume);
+        Assert.Equal(30, Application.targetFrameRate);
+        s = s.Restart();
+        Assert.Equal(0.4f.ToString("p2"), s.Text("Canvas/Setting/Music/Value"));
+        Assert.Equal("30FPS", s.Text("Canvas/Setting/Frame Rate/Value"));
+        Assert.Equal(30, Application.targetFrameRate);
     }
 
     [Fact]
@@ -22,7 +27,8 @@ public class StartMenuSystemTests
         StartMenuSession s = StartMenuSession.FirstStart();
         s.player.Wait(1f);
         Assert.Equal("Welcome, runner! Swipe to dodge, tap to punch.", s.Text("Canvas/Education/Dialogue"));
-        s.Send("window_yes").player.Wait(0.2f);
+        s.player.Run("click Canvas/Education/Dialogue");
+        s.player.Wait(0.2f);
         Assert.Equal("Your level missions are listed here.", s.Text("Canvas/Education/Simple"));
         s.Send("window_yes", "begin_education=Missions").player.Wait(0.2f);
         Assert.Null(s.Text("Canvas/Education/Simple"));
@@ -59,13 +65,18 @@ public class StartMenuSystemTests
     }
 
     [Fact]
-    public void GoingBackAsksAndQuits()
+    public void GoingBackAsksAndQuitsAndAQuitKeepsTheSession()
     {
         StartMenuSession s = StartMenuSession.WithSave("Gold:70");
         s.Send("go_back");
         Assert.Equal("Quit Game?", s.Text("Canvas/Window/Message"));
         s.player.Run("click Canvas/Window/TwoButtons/Yes");
         Assert.True(s.player.HasQuit);
+        s = s.Restart().Send("buy_goods=0");
+        s.player.Run("quit");
+        s = s.Restart();
+        Assert.Equal("0000020", s.Text("Canvas/Top/Gold"));
+        Assert.Equal("1", s.Text("Canvas/Shop/GoodsList/Content/101/textCount"));
     }
 
     [Fact]

@@ -135,6 +135,9 @@ namespace UnityPlayer
                     case "type":
                         TypeText(arg);
                         break;
+                    case "drag":
+                        Drag(arg);
+                        break;
                     case "wait":
                         Wait(float.Parse(arg, CultureInfo.InvariantCulture));
                         return !EngineHost.quit;
@@ -146,6 +149,8 @@ namespace UnityPlayer
                         EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
                         break;
                     case "quit":
+                        // as on the phone, the game loses the focus before it ends
+                        EngineHost.SendToAll("OnApplicationFocus", false);
                         Application.Quit();
                         break;
                     case "alert":
@@ -190,19 +195,55 @@ namespace UnityPlayer
                 h.OnPointerClick(new PointerEventData(null));
         }
 
-        // "type <path> <text>": enters the text into the InputField at the path and ends the edit, as typing and leaving it would.
+        // "type <path> <text>": enters the text into the InputField at the path and ends the edit, as typing and leaving it would;
+        // on a Slider, moves it to that value. The path is the shortest start of the line that names an object.
         public void TypeText(string _arg)
         {
-            string[] parts = _arg.Split(new char[] { ' ' }, 2);
-            GameObject go = Find(parts[0]);
+            int cut = _arg.IndexOf(' ');
+            while (cut > 0 && Find(_arg.Substring(0, cut)) == null)
+                cut = _arg.IndexOf(' ', cut + 1);
+            string path = cut > 0 ? _arg.Substring(0, cut) : _arg, text = cut > 0 ? _arg.Substring(cut + 1) : string.Empty;
+            GameObject go = Find(path);
             InputField field = go == null ? null : go.GetComponent<InputField>();
-            if (field == null)
+            Slider slider = go == null ? null : go.GetComponent<Slider>();
+            if (field != null)
             {
-                output.WriteLine("nothing to type into at " + parts[0]);
+                field.text = text;
+                field.onEndEdit.Invoke(field.text);
+            }
+            else if (slider != null)
+                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            else
+                output.WriteLine("nothing to type into at " + path);
+        }
+
+        // "drag <path> <dx> <dy>": one finger drags that many pixels over a few frames, through the object's drag handlers.
+        public void Drag(string _arg)
+        {
+            string[] parts = _arg.Split(' ');
+            int n = parts.Length;
+            GameObject go = n < 3 ? null : Find(string.Join(" ", parts, 0, n - 2));
+            if (go == null || go.GetComponents<IBeginDragHandler>().Length + go.GetComponents<IDragHandler>().Length == 0)
+            {
+                output.WriteLine("nothing to drag at " + _arg);
                 return;
             }
-            field.text = parts.Length > 1 ? parts[1] : string.Empty;
-            field.onEndEdit.Invoke(field.text);
+            const int steps = 5;
+            Vector2 step = new Vector2(float.Parse(parts[n - 2], CultureInfo.InvariantCulture), float.Parse(parts[n - 1], CultureInfo.InvariantCulture)) / steps;
+            PointerEventData e = new PointerEventData(EventSystem.current);
+            e.position = new Vector2(Screen.width, Screen.height) * 0.5f;
+            foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>())
+                h.OnBeginDrag(e);
+            for (int i = 0; i < steps; i++)
+            {
+                e.delta = step;
+                e.position += step;
+                foreach (IDragHandler h in go.GetComponents<IDragHandler>())
+                    h.OnDrag(e);
+                Frames(1);
+            }
+            foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>())
+                h.OnEndDrag(e);
         }
 
         // GameObject.Find, where a last segment "name[n]" is the n-th (from 0) active child of that name, as rows made from one template are.

@@ -1,6 +1,6 @@
 // Stands in for the Unity player: the host program that starts the game and feeds it typed lines.
 // Usage: dotnet run --project stubs/UnityPlayer [-- --data DIR]   (persistentDataPath; PlayerData/ by default)
-// Lines: send <command> | click <object path> | wait <seconds> | screen | key <KeyCode> | alert <index> | swipe left|right|up|down | tap | doubletap | quit
+// Lines: send <command> | click <object path> | type <object path> <text or value> | drag <object path> <dx> <dy> | wait <seconds> | screen | key <KeyCode> | alert <index> | swipe left|right|up|down | tap | doubletap | quit
 public static class Program
 {
     public static int Main(string[] _args)
@@ -15,6 +15,8 @@ public static class Program
         string line;
         while (!player.HasQuit && (line = System.Console.ReadLine()) != null)
             player.Run(line);
+        if (!player.HasQuit)
+            player.Run("quit");
         return 0;
     }
 }

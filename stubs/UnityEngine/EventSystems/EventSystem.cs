@@ -109,6 +109,11 @@ namespace UnityEngine.EventSystems
         void OnBeginDrag(PointerEventData _eventData);
     }
 
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData _eventData);
+    }
+
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData _eventData);

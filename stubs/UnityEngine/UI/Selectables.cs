@@ -312,9 +312,21 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
+    /// <summary>
+    /// A drag moves the content with the finger along the axes it scrolls on; there is no elasticity or inertia.
+    /// </summary>
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
+        public RectTransform content;
+        public bool horizontal = true;
+        public bool vertical = true;
         public float horizontalNormalizedPosition;
         public float verticalNormalizedPosition;
+
+        public void OnDrag(PointerEventData _eventData)
+        {
+            if (content != null && IsActive())
+                content.anchoredPosition += new Vector2(horizontal ? _eventData.delta.x : 0f, vertical ? _eventData.delta.y : 0f);
+        }
     }
 }

@@ -113,7 +113,7 @@ namespace UnityPlayer
             Set(_ui, "layoutChapterList", chapters, "panelLevel", levelPanel);
         }
 
-        // Heroes, the centred hero's panel, the armor window and the dolls of bought heroes.
+        // Heroes (a drag centres one), the centred hero's panel (price and Buy for a locked one), the armor window and the dolls of bought heroes.
         private static void Heroes(UIController _ui, Transform _page)
         {
             AdvancedScrollLayoutWithFading heroes = Add<AdvancedScrollLayoutWithFading>("HeroList", _page);
@@ -121,8 +121,14 @@ namespace UnityPlayer
             Toggle heroToggle = heroRow.gameObject.AddComponent<Toggle>();
             heroToggle.group = heroes.gameObject.AddComponent<ToggleGroup>();
             heroToggle.onValueChanged.AddListener(heroRow.OnClickSelection);
+            ScrollRect heroScroll = heroes.gameObject.AddComponent<ScrollRect>();
+            heroScroll.content = heroes.content.GetComponent<RectTransform>();
+            heroScroll.vertical = false;
+            heroes.event_OnBeginDrag = new UnityEvent();
             UIFadingPanel_Hero heroInfo = Add<UIFadingPanel_Hero>("HeroInfo", _page);
-            Set(heroInfo, "textBuyButton", Button("Buy", heroInfo.transform, () => heroes.CommandObjectToDo("buy")).gameObject.AddComponent<Text>());
+            GameObject locked = Node("Locked", heroInfo.transform);
+            Set(heroInfo, "objectLockedInfo", locked, "textPrice", Number("Price", locked.transform),
+                "textBuyButton", Button("Buy", locked.transform, () => heroes.CommandObjectToDo("buy")).gameObject.AddComponent<Text>());
             Button("Armor", heroInfo.transform, () => heroes.CommandObjectToDo("show_armorwindow"));
             Button("Spell", heroInfo.transform, () => heroes.CommandObjectToDo("show_spell"));
             heroes.fadingPanels = heroInfo;
@@ -165,7 +171,7 @@ namespace UnityPlayer
             Set(_ui, "panelRecord", Add<UIComponent_Record>("Record", _page));
         }
 
-        // The message window, the tutorial, the overlays and the energy window.
+        // The message window, the tutorial (a tap on its dialogue answers yes), the overlays and the energy window.
         private static void Windows(UIController _ui, Canvas _canvas)
         {
             Transform root = _canvas.transform;
@@ -174,6 +180,7 @@ namespace UnityPlayer
             UIComponent_Education education = Add<UIComponent_Education>("Education", root, false);
             Text must = Add<Text>("Must", education.transform, false), simple = Add<Text>("Simple", education.transform, false);
             Text dialogue = Add<Text>("Dialogue", education.transform, false);
+            dialogue.gameObject.AddComponent<Button>().onClick.AddListener(window.OnClickYes);
             Set(education, "rootCanvas", _canvas, "objTextMust", must.gameObject, "textDiscMust", must, "objTextSimple", simple.gameObject, "textDiscSimple", simple,
                 "objTextDialogue", dialogue.gameObject, "textDiscDialogue", dialogue);
             UIComponent_FocusBackGround focus = Add<UIComponent_FocusBackGround>("FocusBG", root, false);
