@@ -88,6 +88,11 @@ public class StartMenuSystemTests
         s = s.Restart();
         Assert.Equal("0799999", s.Text("Canvas/Top/Gold"));
         Assert.Contains("Supergold:7999", s.Save());
+        s.player.Run("click Canvas/Main/Chapters");
+        s.player.Run("wait 1");
+        Assert.Equal("Castle Star", s.Text("Canvas/Chapters/ChapterInfo/textName"));
+        s.player.Run("drag Canvas/Chapters/ChapterList 300 0");
+        Assert.Equal("Sun Star", s.Text("Canvas/Chapters/ChapterInfo/textName"));
         s.Send("get_reward_dailytask=0", "buy_goods=0", "tester=reset");
         Assert.True(s.player.HasQuit);
         Assert.Contains("Gold:0", s.Save());

@@ -8,7 +8,8 @@
 //                                   Invoke timers, LateUpdate, trigger checks, end-of-frame coroutines, pending destroys.
 //   quit                            set by Application.Quit; the host stops.
 //   FillFields(root)                fills each null serialized Component/GameObject field of the scripts under root with a fresh
-//                                   child carrying that type; it runs by itself after every scene and prefab setup.
+//                                   child carrying that type, and each null serialized UnityEvent with a new, empty event;
+//                                   it runs by itself after every scene and prefab setup.
 //   PressKey / SetMouse             the input that Input reports in the next frame.
 //   SendToAll(message, arg)         sends an application message (e.g. OnApplicationFocus(false)) to every awake script.
 //   Objects()                       the live objects, in creation order.
@@ -300,6 +301,8 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         Type ft = f.FieldType;
+                        if (typeof(Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract && Serialized(f) && f.GetValue(c) == null)
+                            f.SetValue(c, Activator.CreateInstance(ft));
                         if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract))
                             continue;
                         if (!Serialized(f) || f.IsDefined(typeof(HideInInspector), true) || (Object)f.GetValue(c) != null)

@@ -23,7 +23,6 @@ namespace UnityPlayer
             PlayerAllen hero = go.AddComponent<PlayerAllen>();
             hero.cachedCharacterController = body;
             hero.thisAnimator = animator;
-            hero.lowHP = new UnityEvent();
             Set(hero, "fastFallParticle", Child("FastFall", go, false), "astralCollected", Child("AstralCollected", go).AddComponent<ParticleSystem>());
             return go;
         }
@@ -81,7 +80,6 @@ namespace UnityPlayer
             GameObject go = Layered("SandMonster", "Enemy");
             Enemy_SandMonster enemy = go.AddComponent<Enemy_SandMonster>();
             Box(go, new Vector3(3f, 3f, 3f), false).enabled = false;
-            enemy.OnThisEnemyDead = new UnityEvent();
             Set(enemy, "cachedAnimation", go.AddComponent<Animation>());
             return go;
         }
@@ -90,7 +88,7 @@ namespace UnityPlayer
         private static GameObject MudPuddle()
         {
             GameObject go = Layered("MudPuddle", "Enemy");
-            go.AddComponent<Enemy_DirtyWater>().OnThisEnemyDead = new UnityEvent();
+            go.AddComponent<Enemy_DirtyWater>();
             Box(go, new Vector3(4f, 1f, 4f), true);
             return go;
         }
@@ -99,7 +97,7 @@ namespace UnityPlayer
         private static GameObject SandKing()
         {
             GameObject go = Layered("SandKing", "Boss");
-            go.AddComponent<Enemy_SandMonsterKingEasy>().OnThisEnemyDead = new UnityEvent();
+            go.AddComponent<Enemy_SandMonsterKingEasy>();
             Box(go, new Vector3(6f, 6f, 6f), false);
             return go;
         }

@@ -100,7 +100,7 @@ namespace UnityPlayer
             UIComponent_Chapter chapterRow = Row<UIComponent_Chapter>(chapters);
             chapterRow.gameObject.AddComponent<Button>().onClick.AddListener(chapterRow.OnClick);
             chapters.fadingPanels = Add<UIFadingPanel_Chapter>("ChapterInfo", _pages["Chapters"].transform);
-            chapters.onCenteredObjChanged = new UnityEventInt();
+            Scroll(chapters);
             Sender("Endless", _pages["Chapters"].transform, "switchmode=endless");
             UIComponent_LevelPanel levelPanel = _pages["Levels"].gameObject.AddComponent<UIComponent_LevelPanel>();
             _pages["Levels"].gameObject.SetActive(false);
@@ -121,10 +121,7 @@ namespace UnityPlayer
             Toggle heroToggle = heroRow.gameObject.AddComponent<Toggle>();
             heroToggle.group = heroes.gameObject.AddComponent<ToggleGroup>();
             heroToggle.onValueChanged.AddListener(heroRow.OnClickSelection);
-            ScrollRect heroScroll = heroes.gameObject.AddComponent<ScrollRect>();
-            heroScroll.content = heroes.content.GetComponent<RectTransform>();
-            heroScroll.vertical = false;
-            heroes.event_OnBeginDrag = new UnityEvent();
+            Scroll(heroes);
             UIFadingPanel_Hero heroInfo = Add<UIFadingPanel_Hero>("HeroInfo", _page);
             GameObject locked = Node("Locked", heroInfo.transform);
             Set(heroInfo, "objectLockedInfo", locked, "textPrice", Number("Price", locked.transform),
@@ -205,6 +202,14 @@ namespace UnityPlayer
             _list.content = Node("Content", _list.transform);
             _list.template = Node("Template", _list.transform, false);
             return _list.template.AddComponent<T>();
+        }
+
+        // A horizontal ScrollRect on the list's Content: a drag moves the content and the list centres what ends in the middle.
+        private static void Scroll(AdvancedScrollLayout _list)
+        {
+            ScrollRect scroll = _list.gameObject.AddComponent<ScrollRect>();
+            scroll.content = _list.content.GetComponent<RectTransform>();
+            scroll.vertical = false;
         }
 
         // A task row: its claim button (with its label) and its progress text, each shown in turn.
