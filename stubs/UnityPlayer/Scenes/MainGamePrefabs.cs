@@ -3,7 +3,6 @@
 using PelreVio;
 using PelreVio.Enemies;
 using UnityEngine;
-using UnityEngine.Events;
 using static UnityPlayer.Build;
 
 namespace UnityPlayer
