@@ -128,6 +128,7 @@ namespace DG.Tweening
         private float elapsed;
         private bool isIndependentUpdate;
         private TweenCallback onComplete;
+        private TweenCallback onKill;
         private bool active = true;
 
         internal Tweener(Object _target, float _duration, Func<Action<float>> _startup)
@@ -171,6 +172,15 @@ namespace DG.Tweening
             return this;
         }
 
+        /// <summary>
+        /// Runs when the tween is killed or completes, as DOTween's auto-kill does.
+        /// </summary>
+        public Tweener OnKill(TweenCallback _action)
+        {
+            onKill = _action;
+            return this;
+        }
+
         public bool IsPlaying()
         {
             return active;
@@ -182,7 +192,14 @@ namespace DG.Tweening
             {
                 Goto(duration * loops);
             }
-            active = false;
+            if (active)
+            {
+                active = false;
+                if (onKill != null)
+                {
+                    onKill();
+                }
+            }
         }
 
         internal void Advance(float _deltaTime, float _unscaledDeltaTime)
@@ -234,6 +251,10 @@ namespace DG.Tweening
                 if (onComplete != null)
                 {
                     onComplete();
+                }
+                if (onKill != null)
+                {
+                    onKill();
                 }
             }
         }

@@ -88,6 +88,11 @@ namespace BelteRia.Effect
             group.interactable = false;
 
             tween = DOTween.To(() => { return group.alpha; }, x => { group.alpha = x; }, 0, time);
+            tween.OnKill(
+            delegate ()
+            {
+                group.interactable = preInteractable;
+            });
             tween.OnComplete(
             delegate ()
             {
