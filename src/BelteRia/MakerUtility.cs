@@ -495,7 +495,7 @@ public sealed partial class MakerUtility : MonoBehaviour {
             tempTrapContainer = mf.traps;
             for (int x = 0; x < mf.objects.Length; x++) {
                 MakerObjectNode node = mf.objects[x];
-                AddNode(curCube.transform.TransformPoint(node.position[0], node.position[1], node.offset[2]), node);
+                AddNode(curCube.transform.TransformPoint(node.position), node);
             }
         }
     }
