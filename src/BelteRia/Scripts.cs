@@ -897,6 +897,7 @@ namespace BelteRia
 
         void OnDisable() {
             this.cdTime = 0;
+            this.cdBlackCover.fillAmount = 0;
             if (this.shineTween != null) {
                 if (this.shineTween.IsPlaying()) {
                     this.shineTween.Kill();
@@ -1018,8 +1019,8 @@ namespace BelteRia
         {
 
             // Clicking is allowed only when the cooldown cover is fully empty. Because OnDisable
-            // zeroes cdTime without resetting fillAmount, a button disabled mid-cooldown stays
-            // blocked until a new cd runs out.
+            // zeroes both cdTime and fillAmount, a button disabled mid-cooldown is clickable
+            // again once it is enabled.
             if (cdBlackCover.fillAmount == 0)
             {
 
