@@ -140,6 +140,7 @@ namespace BelteRia
                     objProgress.SetActive(false);
                     objButton.SetActive(true);
                     textButton.text = "ACCEPT";
+                    objButton.GetComponent<Button>().interactable = true;
                 }
             }
             // Not completed.
