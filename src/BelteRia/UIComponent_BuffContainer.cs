@@ -45,8 +45,16 @@ namespace BelteRia
 
 		public void OnDisable()
 		{
-			icons.ClearAndDispose();
+			foreach (UIComponent_Buff buff in buffDic.Values)
+			{
+				buff.SetActive(false);
+			}
 			buffDic.Clear();
+		}
+
+		private void OnDestroy()
+		{
+			icons.ClearAndDispose();
 		}
 
 		public override void ReceiveThisCommand(string _command)
