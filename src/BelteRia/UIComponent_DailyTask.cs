@@ -135,6 +135,7 @@ namespace BelteRia
                     this.objProgress.SetActive(false);
                     this.objButton.SetActive(true);
                     this.textButton.text = "ACCEPT";
+                    this.objButton.GetComponent<Button>().interactable = true;
                 }
             }
             else
