@@ -51,11 +51,12 @@ namespace BelteRia
             this.cachedTransform.position = cur;
 
             var commands = _command.Split(';');
+            this.preColor = null;
             for (int i = 0; i < commands.Length; i++)
             {
                 var cs = commands[i].Split(':');
                 // preColor holds the last processed key. A key equal to the previous key is
-                // skipped, and that state carries over between calls.
+                // skipped, and that state is reset at the start of each call.
                 if (cs[0] == this.preColor) { continue; }
 
                 this.preColor = cs[0];
