@@ -120,9 +120,9 @@ namespace BelteRia
             if (this.totalPanel.activeSelf && !this.isHiding)
             {
                 this.isHiding = true;
-                // The guard above only passes while the panel is active, and Show always sets the
-                // tweener while activating the panel.
-                if (this.tweener.IsPlaying())
+                // The guard above only passes while the panel is active, but the tweener may have
+                // been cleared by OnDisable while the panel stayed active.
+                if (this.tweener != null && this.tweener.IsPlaying())
                 {
                     this.tweener.Kill();
                 }
