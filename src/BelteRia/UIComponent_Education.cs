@@ -148,7 +148,9 @@ namespace BelteRia{
 				}else if(_type == TouchInputType.Dialogue){
 					objTextDialogue.SetActive(true);
 					textDiscDialogue.text = _text;
-					iconDialogue.sprite = AdvancedSpriteContainer.GetSprite(_others[0]);
+					if(_others != null && _others.Length > 0){
+						iconDialogue.sprite = AdvancedSpriteContainer.GetSprite(_others[0]);
+					}
 				}else{
 					objTextSimple.SetActive(true);
 					textDiscSimple.text = _text;
