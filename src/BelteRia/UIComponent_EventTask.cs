@@ -183,7 +183,11 @@ namespace BelteRia{
 				arr = _end.Split('.');
 				DateTime endDateTime = new DateTime(now.Year,int.Parse(arr[0]),int.Parse(arr[1]));
 				if(endDateTime < startDateTime){
-					endDateTime = endDateTime.AddYears(1);
+					if(now.Date <= endDateTime){
+						startDateTime = startDateTime.AddYears(-1);
+					}else{
+						endDateTime = endDateTime.AddYears(1);
+					}
 				}
 				// Before the start the day count is clamped to 0; after the end the result can go
 				// above 1.
