@@ -128,7 +128,7 @@ namespace BelteRia
                             scroll.CenterOnChild(theChild.GetComponent<Incoming.UIExtension.UIComponent>().indexInAdvancedScrollLayout);
                         // Gives the scroll list time to settle on the child before input is
                         // restored.
-                        yield return new WaitForSeconds(1.0f);
+                        yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(1.0f));
                     }
                     // The '@' segment always ends navigation, whether or not the child was found.
                     break;
