@@ -29,6 +29,14 @@ namespace Incoming.PostEffect
             }
         }
 
+        void OnEnable()
+        {
+            if (blurMat == null && blurShader != null)
+            {
+                blurMat = new Material(blurShader);
+            }
+        }
+
         void OnDisable()
         {
             Destroy(blurMat);
