@@ -127,7 +127,11 @@ namespace Incoming.Script
 
             yield return request;
 
-            if (request.asset != null)
+            if (instance.registedResources.ContainsKey(_key))
+            {
+                instance.referencingCounter[_key]++;
+            }
+            else if (request.asset != null)
             {
                 instance.registedResources.Add(_key, request.asset);
                 instance.referencingCounter.Add(_key, 1);
