@@ -352,9 +352,8 @@ namespace Incoming.UIExtension
                 if (!centerOnChild)
                 {
                     // Without snapping, the index becomes a normalized ScrollRect position; one
-                    // item gives 0 / 0, which is NaN. Clamp01 passes NaN through, so it is not
-                    // rescued here.
-                    float value = _childIndex / (list.Count - 1f);
+                    // item maps to 0, since 0 / 0 would be NaN and Clamp01 passes NaN through.
+                    float value = list.Count > 1 ? _childIndex / (list.Count - 1f) : 0f;
                     value = Mathf.Clamp01(value);
                     ScrollRect cachedRect = this.GetComponent<ScrollRect>();
                     Tweener sendtween = null;
@@ -423,7 +422,7 @@ namespace Incoming.UIExtension
                 }
                 else
                 {
-                    velocityPos = (int)(dragStartPos.y * dampingSpeed * scencitive / (Time.realtimeSinceStartup - dragTime));
+                    velocityPos = -(int)(dragStartPos.y * dampingSpeed * scencitive / (Time.realtimeSinceStartup - dragTime));
                 }
                 dragTime = 0;
                 // The minus sign turns the projected movement into the index offset SearchIndex
