@@ -21,9 +21,9 @@ namespace Incoming.UIExtension
             }
         }
 
-        private void OnDisable()
+        private void OnDestroy()
         {
-            // When disabled, the lookup is cleared and instance is dropped; it is only rebuilt by
+            // When destroyed, the lookup is cleared and instance is dropped; it is only rebuilt by
             // Awake.
             dic.Clear();
             instance = null;
