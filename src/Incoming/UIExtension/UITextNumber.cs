@@ -52,7 +52,7 @@ namespace Incoming.UIExtension
                         // The zeros are removed from the builder and put back through the
                         // template, where "$" is replaced by them.
                         builder.Remove(0, count);
-                        builder.Append(this.diabledColorHelx.Replace("$", trans));
+                        builder.Append(this.diabledColorHelx.Contains("$") ? this.diabledColorHelx.Replace("$", trans) : trans);
                     }
                     builder.Append(value);
                     base.text = builder.ToString();
