@@ -20,10 +20,10 @@ public sealed class MakerMainCameraMove : MonoBehaviour
     public Transform cachedCameraTransform;
 
     /// <summary>
-    /// Handlers are added in Awake() but removed in OnDisable(), so after the object is disabled
-    /// and enabled again it no longer gets input.
+    /// Handlers are added in OnEnable() and removed in OnDisable(), so input resumes after the
+    /// object is disabled and enabled again.
     /// </summary>
-    void Awake()
+    void OnEnable()
     {
         EasyTouch.On_TouchDown += EasyTouch_On_TouchDown;
         EasyTouch.On_Swipe += new EasyTouch.SwipeHandler(EasyTouch_On_Drag);
