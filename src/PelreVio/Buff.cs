@@ -67,7 +67,7 @@ namespace PelreVio
 
 		int _value;
 
-		int _oriValue;
+		int _appliedChange;
 
 		//Property
 
@@ -88,17 +88,14 @@ namespace PelreVio
 
 		public override void Effect()
 		{
-			// Saved before the change so UnEffect can return HP to this level.
-			_oriValue = _holder.hp;
-			_holder.ChangeHpRange(_value * curCount);
+			_appliedChange = _value * curCount;
+			_holder.ChangeHpRange(_appliedChange);
 		}
 
 		public override void UnEffect()
 		{
-			// Undoes the net change since Effect, including any HP gained or lost meanwhile, not
-			// just the amount this buff added.
-			int change = _holder.hp - _oriValue;
-			_holder.ChangeHpRange(-change);
+			// Undoes only the amount this buff added, so changes made meanwhile by other buffs stay.
+			_holder.ChangeHpRange(-_appliedChange);
 		}
 
 		public override void Update()
@@ -147,7 +144,7 @@ namespace PelreVio
 
 		float _value;
 
-		int _oriValue;
+		int _appliedChange;
 
 		//Property
 
@@ -168,18 +165,15 @@ namespace PelreVio
 
 		public override void Effect()
 		{
-			_oriValue = _holder.hp;
-
 			// The cast to int truncates toward zero, so small results such as 0.4 change nothing.
-			int change = (int)(_value * curCount * _holder.hp);
+			_appliedChange = (int)(_value * curCount * _holder.hp);
 
-			_holder.ChangeHpRange(change);
+			_holder.ChangeHpRange(_appliedChange);
 		}
 
 		public override void UnEffect()
 		{
-			int change = _holder.hp - _oriValue;
-			_holder.ChangeHpRange(-change);
+			_holder.ChangeHpRange(-_appliedChange);
 		}
 
 		public override void Update()
