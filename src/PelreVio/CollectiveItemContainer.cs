@@ -104,9 +104,9 @@ namespace PelreVio
 					if (itemInfo == null)
 					{
 						Debug.LogWarning("数据库中不存在编号为 " + _itemId[i] + " 的物件！！！！");
-						// yield break leaves the loop like the synchronous branch's break, so both
+						// break leaves the loop like the synchronous branch's break, so both
 						// paths reach the completion event.
-						yield break;
+						break;
 					}
 
 					itemInfo.RegistSpell();
