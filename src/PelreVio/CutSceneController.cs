@@ -34,8 +34,8 @@ namespace PelreVio
         private GameObject cutSceneObj;
 
         /// <summary>
-        /// The synchronous path finds the cut-scene root right after an additive load and raises
-        /// onCutScenePrepared in the same call. The async path raises it only after loading
+        /// The synchronous path finds the cut-scene root on the frame after an additive load and
+        /// raises onCutScenePrepared then. The async path raises it only after loading
         /// finishes.
         /// </summary>
         public void Prepare(string _key, bool _asnyc)
@@ -43,16 +43,23 @@ namespace PelreVio
             if (!_asnyc)
             {
                 Application.LoadLevelAdditive(_key);
-                cutSceneObj = GameObject.FindGameObjectWithTag("CutScene");
-
-                if (onCutScenePrepared != null)
-                {
-                    onCutScenePrepared();
-                }
+                StartCoroutine(PrepareAfterLoad());
             }
             else
             {
                 StartCoroutine(PrepareAsync(_key));
+            }
+        }
+
+        private IEnumerator PrepareAfterLoad()
+        {
+            yield return null;
+
+            cutSceneObj = GameObject.FindGameObjectWithTag("CutScene");
+
+            if (onCutScenePrepared != null)
+            {
+                onCutScenePrepared();
             }
         }
 
