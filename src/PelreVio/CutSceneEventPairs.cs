@@ -44,7 +44,7 @@ namespace PelreVio
 									// two must match.
 									buff.buffID = -1;
 									buff.duration = float.PositiveInfinity;
-									buff.buffValue = 0f;
+									buff.buffValue = newSpeed;
 									buff.holder = obj;
 									buff.maxCount = 1;
 									buff.curCount = 1;
