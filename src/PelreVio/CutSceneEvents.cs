@@ -22,7 +22,7 @@ namespace PelreVio
 
         public void OnEvent()
         {
-            if (!isPlayingCutScene)
+            if (!isPlayingCutScene && list != null && list.Length > index)
             {
                 isPlayingCutScene = true;
 
