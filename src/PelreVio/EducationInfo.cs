@@ -117,6 +117,21 @@ namespace PelreVio
                 curEducationProcess = null;
                 Enemy.onCastSpell -= EventLisenter_OnCastSpell;
                 InputController.OnPlayerTryingInput -= OnPlayerTryingInput;
+                InputController.OnPlayerClickedFocusArea -= EventLisenter_OnClickedFocusArea;
+
+                if (isEducating)
+                {
+                    if (InputController.instance != null)
+                    {
+                        InputController.instance.clickMustPassFocusArea = false;
+                        InputController.instance.UnLockAll();
+                    }
+                    if (Application.loadedLevelName == "1" && TimeController.instance != null)
+                    {
+                        TimeController.instance.ChangeTimeScaleSmoothly(1, 0.5f);
+                    }
+                    isEducating = false;
+                }
 
                 if (rayCaster != null && !rayCaster.enabled)
 				{
