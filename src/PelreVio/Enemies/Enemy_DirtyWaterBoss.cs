@@ -119,10 +119,10 @@ namespace PelreVio.Enemies
                 InvokeController.RemoveCall(key);
             }
             
-            // Far from the runner it picks a mud jet from sub-tables 0..mudSpellTableEndIndex;
-            // closer it picks a summon from the rest. The third argument to GetRandomValue is the
+            // Close to the runner it picks a mud jet from sub-tables 0..mudSpellTableEndIndex;
+            // farther it picks a summon from the rest. The third argument to GetRandomValue is the
             // sub-table that just finished.
-            if (distanceToPlayer >= summonMudDis)
+            if (distanceToPlayer < summonMudDis)
             {
                 // 发动攻击
                 InvokeController.Call(key, summonMudCd, () =>
