@@ -198,7 +198,7 @@ namespace PelreVio.Enemies
 			Enemy.isBossDead = true;
 			Enemy.isBossReadyToFight = false;
 			Player.instance.isInvincibleFromWall = false;
-			cacheAnimator.SetBool("IsPlayerAlive", false);
+			cacheAnimator.SetBool("IsAlive", false);
 
 			MasterAudio.FireCustomEvent("OnBossOut", Vector3.zero);
 			Player.instance.GainExp(PELVITIXContainer.instance.enemyList[this.id].exp, this.GetCurrentCenterPosition());
@@ -217,7 +217,7 @@ namespace PelreVio.Enemies
 		private void ContinueChasing2()
 		{
 			this.speed = Player.instance.speed + escapingSpeed;
-			cacheAnimator.SetBool("IsPlayerAlive", false);
+			cacheAnimator.SetBool("IsPlayerAlive", true);
 		}
 		
 		private bool Always()
