@@ -108,7 +108,13 @@ namespace PelreVio {
 				string key = "E_" + _enemyId[i];
 
 				pools[_enemyId[i]].ClearAndDispose();
-				(ResourcesRegister.GetOrigin(key) as GameObject).GetComponent<Enemy>().UnRegist();
+				var tempEnemy = (ResourcesRegister.GetOrigin(key) as GameObject).GetComponent<Enemy>();
+				if (tempEnemy == null) {
+					var ai = (ResourcesRegister.GetOrigin(key) as GameObject).GetComponent<FriendlyAI>();
+					if (ai is FriendlyAIForTukeBoss)
+						tempEnemy = ((FriendlyAIForTukeBoss)(ai)).enemy;
+				}
+				tempEnemy.UnRegist();
 				ResourcesRegister.UnRegist("E_" + _enemyId[i]);
 
 				if (_enemyId[i] == this.bossId)
