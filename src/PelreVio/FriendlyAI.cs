@@ -200,7 +200,7 @@ namespace PelreVio
                 horizontalDis.y = 0;
                 Vector3 leftRight = Vector3.Project(horizontalDis, cachedTransform.right);
                 Vector3 forwardBack = Vector3.Project(horizontalDis, cachedTransform.forward);
-                float xDis = leftRight.magnitude;
+                float xDis = leftRight.magnitude / 6;
                 // The sign shows which way the lane change was heading, so the offset is pulled
                 // back toward the previous lane.
                 if (curRoadIndex > preRoadIndex)
