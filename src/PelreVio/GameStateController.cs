@@ -310,7 +310,8 @@ namespace PelreVio
             // GenerateBoss for this 1-second delay.
             InvokeController.Call("IntoBossFight", 1f, () =>
             {
-                currentGameState = GameState.BossCombating;
+                if (currentGameState == GameState.GenerateBoss)
+                    currentGameState = GameState.BossCombating;
                 Animator temp = GroundController.instance.GetCurrentGroundCube().GetComponent<Animator>();
                 // The current ground cube may have no Animator; then only the state changes.
                 if(temp != null)
