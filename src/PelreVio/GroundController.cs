@@ -604,11 +604,11 @@ namespace PelreVio
         /// <returns></returns>
         public GroundCube GetCurrentGroundCube(float _distanceHasRan)
         {
-            for (int i = toRemoveGrounds.count - 2; i >= 0; i--)                    //不包含最远的一个地块，因为即便最远的一个也在此范围内，也基本没有什么意义了
+            for (int i = toRemoveGrounds.count - 1; i >= 1; i--)                    //不包含最远的一个地块，因为即便最远的一个也在此范围内，也基本没有什么意义了
             {
-                if (toRemoveGrounds[i].cubeStartLength > _distanceHasRan)
+                if (toRemoveGrounds[i].cubeStartLength <= _distanceHasRan && _distanceHasRan < toRemoveGrounds[i].cubeStartLength + toRemoveGrounds[i].cubeTotalLength)
                 {
-                    return toRemoveGrounds[i + 1];
+                    return toRemoveGrounds[i];
                 }
             }
 
