@@ -485,10 +485,8 @@ namespace PelreVio
                 // Fires at most one trap per frame, so traps close together fire on later frames.
                 if (triggerList[curTrapIndex] - Player.instance.DistanceHasRan <= 0)
                 {
-                    // The trap is read from the shared pointer's file, which SetEnemiesAndItems()
-                    // has already moved past the file in use.
-                    var fileIndex = GroundController.instance.sharedIndexCounter[key];
-                    var trap = attachedFiles[fileIndex].traps[curTrapIndex];
+                    // The trap is read from the file in use, which SetTraps() built triggerList from.
+                    var trap = attachedFiles[curUsingFileIndex].traps[curTrapIndex];
                     trap.TakeAction();
                     if (OnPlayerEnterTrigger != null)
                     {
