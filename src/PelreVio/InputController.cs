@@ -706,7 +706,8 @@ namespace PelreVio
             EasyTouch.On_DoubleTap -= On_Tap;
             EasyTouch.On_TouchStart -= On_TouchStart;
             EasyTouch.On_TouchUp -= On_TouchEnd;
-            instance = null;
+            if (instance == this)
+                instance = null;
         }
 
         /// <summary>
