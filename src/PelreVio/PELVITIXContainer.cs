@@ -2616,7 +2616,7 @@ namespace PelreVio
 
                     for (int i = 0; i < totalCount; i++)
                     {
-                        if (lineCommand.Contains(tags[i]))
+                        if (lineCommand.StartsWith(tags[i], StringComparison.Ordinal) && (tags[i][tags[i].Length - 1] == ':' || (lineCommand.Length > tags[i].Length && lineCommand[tags[i].Length] == '_')))
                         {
                             jump = true;
                             break;
