@@ -49,7 +49,7 @@ namespace PelreVio {
             // priceString instead.
             price = -1;
 
-            discount = float.Parse(_params[8]);
+            discount = float.Parse(_params[8], System.Globalization.CultureInfo.InvariantCulture);
 
             productID = _params[16];
         }
