@@ -94,9 +94,13 @@ namespace PelreVio
             // Only month and day are shown to the interface, so a window written as December to
             // January parses with the end before the start.
             endDate = DateTime.Parse(_params[14]);
-            // If the generated end date is earlier than the start date
-            // I will add a year to it so that the promotion keep going.
-            if (endDate < startDate) { endDate = endDate.AddYears(1); }
+            // If the generated end date is earlier than the start date, the window spans the new
+            // year: before the end date the start moves back a year, otherwise the end moves on one.
+            if (endDate < startDate)
+            {
+                if (DateTime.Now <= endDate) { startDate = startDate.AddYears(-1); }
+                else { endDate = endDate.AddYears(1); }
+            }
         }
 
         public override string fullUICommand
