@@ -471,7 +471,7 @@ namespace PelreVio
 				// Reapplying only resets the timer, so one target never gets a second protection
 				// component from this node.
 				if (InvokeController.IsCalling(key)) {
-					InvokeController.ResetTime(key, lastingTime, true);
+					InvokeController.ResetTime(key, additionalMark, true);
 				} else {
 					SpellExtraCode_Protection ex = _target.cachedObject.AddComponent<SpellExtraCode_Protection>();
 					InvokeController.Call(key, additionalMark, ()=>{
