@@ -61,8 +61,12 @@ namespace PelreVio
         void Awake()
         {
             instance = this;
+        }
+
+        void OnEnable()
+        {
             // The static events hold this instance until OnDisable unsubscribes. Subscribing
-            // happens only in Awake, so re-enabling does not subscribe again.
+            // happens in OnEnable, so re-enabling subscribes again.
             Enemy.onEnemyKilled += OnEnemyKilled;
             CollectiveItem.OnItemCollected += OnItemCollected;
             PELVITIXContainer.OnGameEnd += OnGameEnd;
