@@ -78,18 +78,34 @@ namespace PelreVio
         public void ChangeTimeScaleSmoothly(float _timeScale,float _delta,Ease _easeType)
         {
             ChangeTimeScaleSmoothly(_timeScale,_delta);
-            curTimeChangingDescr.SetEase(_easeType);
+            if (curTimeChangingDescr != null)
+            {
+                curTimeChangingDescr.SetEase(_easeType);
+            }
         }
 
         public void ChangeTimeScaleSmoothly(float _timeScale, float _delta,TweenCallback _onCompelete)
         {
             ChangeTimeScaleSmoothly(_timeScale,_delta);
-            curTimeChangingDescr.OnComplete(_onCompelete);
+            if (curTimeChangingDescr == null)
+            {
+                if (_onCompelete != null)
+                {
+                    _onCompelete();
+                }
+            }
+            else
+            {
+                curTimeChangingDescr.OnComplete(_onCompelete);
+            }
         }
 
         public void FreezeFrame(int _freezeFrame)
         {
-            preTimeScaleBeforeFreeze = Time.timeScale;
+            if (freezeFrames == 0)
+            {
+                preTimeScaleBeforeFreeze = Time.timeScale;
+            }
             freezeFrames = _freezeFrame;
             ChangeTimeScale(0);
         }
