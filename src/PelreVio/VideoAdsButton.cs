@@ -115,7 +115,7 @@ namespace PelreVio
                 // On mobile data Watch runs only if the player confirms with Yes.
                 case NetworkReachability.ReachableViaCarrierDataNetwork:
                     MessageExchanger.SendToUI("show_window=title:Warning;message:You are under carrier data networks. " +
-                                              "Are you sure to watch this video ad?yes:Yes;no:No");
+                                              "Are you sure to watch this video ad?;yes:Yes;no:No");
                     MessageExchanger.AttachWindowDelegateYes(Watch);
                     break;
                 // Offline the ad is never requested.
@@ -133,10 +133,11 @@ namespace PelreVio
 
         private void Watch()
         {
-            if (!Advertisement.IsReady())
+            if (!Advertisement.IsReady("rewardedVideo"))
             {
                 isAdAvailable = false;
                 OnAdNoReady();
+                return;
             }
             ShowOptions opt = new ShowOptions
             {
