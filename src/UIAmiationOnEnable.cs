@@ -10,6 +10,8 @@ public class UIAmiationOnEnable : MonoBehaviour
     int hashActive = -1;
     public void SetActive()
     {
+        // A pending deactivation from Disable is cancelled, so the shown object stays on.
+        InvokeController.RemoveCall(this.GetHashCode().ToString());
         this.gameObject.SetActive(true);
         if (hashActive == -1)
         {
