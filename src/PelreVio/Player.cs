@@ -1056,11 +1056,11 @@ namespace PelreVio
 						// instead of changing lanes.
 						if (curRoadIndex > preRoadIndex)
 						{
-							leftRightJumpValue -= xDist;
+							leftRightJumpValue -= xDist / 6f;
 						}
 						else
 						{
-							leftRightJumpValue += xDist;
+							leftRightJumpValue += xDist / 6f;
 						}
 					}
 
