@@ -148,6 +148,7 @@ namespace BelteRia{
 					objProgress.SetActive(false);
 					objButton.SetActive(true);
 					textButton.text = "ACCEPT";	
+					objButton.GetComponent<Button>().interactable = true;
 				}
 			}else{
 				if(isProgressChanged){
