@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using PelreVio;
 using Xunit;
 
@@ -15,6 +16,25 @@ public class StartMenuTests
         Assert.Equal("360/120", s.Text("Canvas/Top/Energy"));
         Assert.Subset(new HashSet<string>(s.Save()),
             new HashSet<string> { "Gold:0", "Supergold:0", "Chapter:1_1_1_0_0_0_0_0_0", "Hero:1_1_0_0", "SelectedHero:1" });
+    }
+
+    [Fact]
+    public void OnADecimalCommaLocaleTheTablesReadAsWritten()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            StartMenuSession s = StartMenuSession.FirstStart();
+            // the first tutorial waits 0.5 s, and the VIP pass is 0.2 off
+            s.player.Wait(1f);
+            Assert.Equal("Welcome, runner! Swipe to dodge, tap to punch.", s.Text("Canvas/Education/Dialogue"));
+            Assert.Equal("20 % Off", s.Text("Canvas/Bank/BankList/Content/302/textSales"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -2962,7 +2962,7 @@ namespace PelreVio
                 educationList.Add(params1[0], new PELVITIXNode_Education(params1[0]));
             }
 
-            float _lastTime = float.Parse(params1[1]);
+            float _lastTime = float.Parse(params1[1], System.Globalization.CultureInfo.InvariantCulture);
             TouchInputType _t = TouchInputType.None;
             switch (params1[2])
             {

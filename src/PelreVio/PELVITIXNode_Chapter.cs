@@ -58,9 +58,9 @@ namespace PelreVio
             this.name = _params[1];
             this.icon = _params[2];
             this.levelCount = int.Parse(_params[3]);
-            this.normalRunningSpeed = float.Parse(_params[4]);
+            this.normalRunningSpeed = float.Parse(_params[4], System.Globalization.CultureInfo.InvariantCulture);
             this.epicLevel = int.Parse(_params[5]);
-            this.gravity = float.Parse(_params[6]);
+            this.gravity = float.Parse(_params[6], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -35,10 +35,10 @@ namespace PelreVio {
             PELVITIXFormula _cdFormula;
             if (!string.IsNullOrEmpty(_params[7])) { _cdFormula = new PELVITIXFormula(_params[7]); } else { _cdFormula = null; }
             float _HitDelay;
-            if (!string.IsNullOrEmpty(_params[8])) { _HitDelay = float.Parse(_params[8]); } else { _HitDelay = 0; }
+            if (!string.IsNullOrEmpty(_params[8])) { _HitDelay = float.Parse(_params[8], System.Globalization.CultureInfo.InvariantCulture); } else { _HitDelay = 0; }
             float _surviveTime = 0f;
             // "MAX" makes the spell last forever; an empty column leaves 0.
-            if (!string.IsNullOrEmpty(_params[9])) { _surviveTime = _params[9] == "MAX" ? float.PositiveInfinity : float.Parse(_params[9]); }
+            if (!string.IsNullOrEmpty(_params[9])) { _surviveTime = _params[9] == "MAX" ? float.PositiveInfinity : float.Parse(_params[9], System.Globalization.CultureInfo.InvariantCulture); }
             SpellNode.ValueType _effectType;
             switch (_params[10]) {
                 case "None":
@@ -113,20 +113,20 @@ namespace PelreVio {
                     Vector3 _schemeOffset = Vector3.zero;
                     if (!string.IsNullOrEmpty(_params[15])) {
                         string[] _schemeStrOffsetXYZArr = _params[15].Split(',');
-                        _schemeOffset = new Vector3(float.Parse(_schemeStrOffsetXYZArr[0]), float.Parse(_schemeStrOffsetXYZArr[1]), float.Parse(_schemeStrOffsetXYZArr[2]));
+                        _schemeOffset = new Vector3(float.Parse(_schemeStrOffsetXYZArr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(_schemeStrOffsetXYZArr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(_schemeStrOffsetXYZArr[2], System.Globalization.CultureInfo.InvariantCulture));
                     }
-                    float _schemeRadiusSphere = float.Parse(_params[18]);
+                    float _schemeRadiusSphere = float.Parse(_params[18], System.Globalization.CultureInfo.InvariantCulture);
                     spellNode = SpellNode.CreateSpellNode(id.ToString(), _effectType, _effectAmount, _layer, _schemeOffset, _schemeRadiusSphere, _HitDelay, _surviveTime, _applyToSpellSource, _cdFormula);
                     break;
                 case "Line":
                     Vector3 _schemeOffset2 = Vector3.zero;
                     if (!string.IsNullOrEmpty(_params[15])) {
                         string[] _schemeStrOffsetXYZArr = _params[15].Split(',');
-                        _schemeOffset2 = new Vector3(float.Parse(_schemeStrOffsetXYZArr[0]), float.Parse(_schemeStrOffsetXYZArr[1]), float.Parse(_schemeStrOffsetXYZArr[2]));
+                        _schemeOffset2 = new Vector3(float.Parse(_schemeStrOffsetXYZArr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(_schemeStrOffsetXYZArr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(_schemeStrOffsetXYZArr[2], System.Globalization.CultureInfo.InvariantCulture));
                     }
                     string[] _schemeStrOffsetPointArr = _params[16].Split(',');
-                    Vector3 _schemeEndPoint = new Vector3(float.Parse(_schemeStrOffsetPointArr[0]), float.Parse(_schemeStrOffsetPointArr[1]), float.Parse(_schemeStrOffsetPointArr[2]));
-                    float _schemeRadiusLine = float.Parse(_params[17]);
+                    Vector3 _schemeEndPoint = new Vector3(float.Parse(_schemeStrOffsetPointArr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(_schemeStrOffsetPointArr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(_schemeStrOffsetPointArr[2], System.Globalization.CultureInfo.InvariantCulture));
+                    float _schemeRadiusLine = float.Parse(_params[17], System.Globalization.CultureInfo.InvariantCulture);
                     spellNode = SpellNode.CreateSpellNode(id.ToString(), _effectType, _effectAmount, _layer, _schemeOffset2, _schemeEndPoint, _schemeRadiusLine, _HitDelay, _surviveTime, _applyToSpellSource, _cdFormula);
                     break;
                 // "None" and unknown shapes both build a spell without a collision shape.

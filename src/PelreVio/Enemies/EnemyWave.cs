@@ -22,9 +22,9 @@ public class EnemyWave : Enemy, IEnemySummoned {
         protected override void SetAttributes(int _level, PELVITIXNode_Enemy _info) {
             base.SetAttributes(_level, _info);
 
-            delay = float.Parse(_info.otherProerties[0]);
-            chasingTime = float.Parse(_info.otherProerties[1]);
-            range = float.Parse(_info.otherProerties[2]);
+            delay = float.Parse(_info.otherProerties[0], System.Globalization.CultureInfo.InvariantCulture);
+            chasingTime = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
+            range = float.Parse(_info.otherProerties[2], System.Globalization.CultureInfo.InvariantCulture);
             spellID = int.Parse(_info.otherProerties[3]);
             layerMask = SpellNode.GetLayerMask(_info.otherProerties[4]);
         }

@@ -55,7 +55,7 @@ namespace PelreVio.Enemies
         {
             base.SetAttributes(_level, _info);
 
-            findYouDistance = float.Parse(_info.otherProerties[0]);
+            findYouDistance = float.Parse(_info.otherProerties[0], System.Globalization.CultureInfo.InvariantCulture);
             spellID = int.Parse(_info.otherProerties[1]);
             cdTime = PELVITIXContainer.instance.spellList[spellID].cdTime.GetValue(_level);
         }

@@ -62,9 +62,9 @@ namespace PelreVio.Enemies
             jetMudSpell = int.Parse(_info.otherProerties[0]);
             summonMudSpell = int.Parse(_info.otherProerties[1]);
             summonMudDis = int.Parse(_info.otherProerties[2]);
-            summonMudCd = float.Parse(_info.otherProerties[3]);
-            escapingSpeed = float.Parse(_info.otherProerties[4]);
-            weakTime = float.Parse(_info.otherProerties[5]);
+            summonMudCd = float.Parse(_info.otherProerties[3], System.Globalization.CultureInfo.InvariantCulture);
+            escapingSpeed = float.Parse(_info.otherProerties[4], System.Globalization.CultureInfo.InvariantCulture);
+            weakTime = float.Parse(_info.otherProerties[5], System.Globalization.CultureInfo.InvariantCulture);
             deadSpellID = int.Parse(_info.otherProerties[6]);
             pathOfTable = _info.otherProerties[7];
             mudSpellTableEndIndex = int.Parse(_info.otherProerties[8]);

@@ -37,8 +37,8 @@ namespace PelreVio.Enemies
             // otherProerties layout: [0] attack spell, [1] alert range, [2] attack range, [3]
             // self-explosion spell.
             attackSpellID = int.Parse(_info.otherProerties[0]);
-            alertRange = float.Parse(_info.otherProerties[1]);
-            attackRange = float.Parse(_info.otherProerties[2]);
+            alertRange = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
+            attackRange = float.Parse(_info.otherProerties[2], System.Globalization.CultureInfo.InvariantCulture);
             selfExpID = int.Parse(_info.otherProerties[3]);
         }
 

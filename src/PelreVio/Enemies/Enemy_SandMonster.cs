@@ -122,8 +122,8 @@ namespace PelreVio.Enemies
             // otherProerties order: spell ID, alert range, attack range, explosion spell ID; a
             // missing or non-numeric entry throws.
             spellID = int.Parse(_info.otherProerties[0]);
-            alertRange = float.Parse(_info.otherProerties[1]);
-            attackRange = float.Parse(_info.otherProerties[2]);
+            alertRange = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
+            attackRange = float.Parse(_info.otherProerties[2], System.Globalization.CultureInfo.InvariantCulture);
             selfExpID = int.Parse(_info.otherProerties[3]);
         }
 

@@ -70,14 +70,14 @@ namespace PelreVio.Enemies
             summon3xWaveSpellID = int.Parse(_info.otherProerties[1]);
             summon1xWaveSpellID = int.Parse(_info.otherProerties[2]);
             crashPlayerSpellID = int.Parse(_info.otherProerties[3]);
-            escapingSpeed = float.Parse(_info.otherProerties[4]);
+            escapingSpeed = float.Parse(_info.otherProerties[4], System.Globalization.CultureInfo.InvariantCulture);
             // Initial speed and cooldown are kept so Die can undo the increases that
             // ContinueChasing stacks on each knockback.
             originalEscapingSpeed = escapingSpeed;
-            escapingSpeedAdd = float.Parse(_info.otherProerties[5]);
-            cdTime = float.Parse(_info.otherProerties[6]);
+            escapingSpeedAdd = float.Parse(_info.otherProerties[5], System.Globalization.CultureInfo.InvariantCulture);
+            cdTime = float.Parse(_info.otherProerties[6], System.Globalization.CultureInfo.InvariantCulture);
             originalAttackSpeed = cdTime;
-            attackSpeedAdd = float.Parse(_info.otherProerties[7]);
+            attackSpeedAdd = float.Parse(_info.otherProerties[7], System.Globalization.CultureInfo.InvariantCulture);
             deadSpellID = int.Parse(_info.otherProerties[8]);
             // otherProerties order: summon, triple wave, single wave, crash, escape speed, speed
             // step, cooldown, cooldown step, death spell ID, skill table path.

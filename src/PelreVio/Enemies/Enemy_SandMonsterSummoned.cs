@@ -43,7 +43,7 @@ namespace PelreVio.Enemies
 		{
 			base.SetAttributes(_level, _info);
 			this.hitSpellID = int.Parse(_info.otherProerties[0]);
-			this.speed = float.Parse(_info.otherProerties[1]);
+			this.speed = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public override void Regist()

@@ -44,16 +44,16 @@ namespace PelreVio.Enemies {
         /// </summary>
         protected override void SetAttributes(int _level, PELVITIXNode_Enemy _info) {
             base.SetAttributes(_level, _info);
-            escapingSpeed = float.Parse(_info.otherProerties[1]);
+            escapingSpeed = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
 
             #region 设置巡航时的安全距离
             // The lower safe range is fixed at 3 and only the upper bound comes from data.
             safeRange.x = 3;
-            safeRange.y = float.Parse(_info.otherProerties[2]);
+            safeRange.y = float.Parse(_info.otherProerties[2], System.Globalization.CultureInfo.InvariantCulture);
             attachedAI.safeRange = safeRange;
             #endregion
 
-            cdTime = float.Parse(_info.otherProerties[3]);
+            cdTime = float.Parse(_info.otherProerties[3], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public override PELVITIXContainer.ResurrectMethod resurrectMethod { get { return PELVITIXContainer.ResurrectMethod.RollBackCurrent; } }

@@ -52,11 +52,11 @@ namespace PelreVio.Enemies
         {
             base.SetAttributes(_level, _info);
             
-            beginDistance = float.Parse(_info.otherProerties[1]);
+            beginDistance = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
             // Each level adds one second of spraying; for example, a base of 2 at level 3 sprays
             // for 5 s.
-            jetTime = float.Parse(_info.otherProerties[2]) + level;
-            readyTime = float.Parse(_info.otherProerties[3]);
+            jetTime = float.Parse(_info.otherProerties[2], System.Globalization.CultureInfo.InvariantCulture) + level;
+            readyTime = float.Parse(_info.otherProerties[3], System.Globalization.CultureInfo.InvariantCulture);
             explosionSpellID = int.Parse(_info.otherProerties[4]);
         }
 

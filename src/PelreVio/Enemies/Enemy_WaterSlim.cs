@@ -36,8 +36,8 @@ namespace PelreVio.Enemies
         {
             base.SetAttributes(_level, _info);
             attackSpellID = int.Parse(_info.otherProerties[0]);
-            alertRange = float.Parse(_info.otherProerties[1]);
-            attackRange = float.Parse(_info.otherProerties[2]);
+            alertRange = float.Parse(_info.otherProerties[1], System.Globalization.CultureInfo.InvariantCulture);
+            attackRange = float.Parse(_info.otherProerties[2], System.Globalization.CultureInfo.InvariantCulture);
             selfExpID = int.Parse(_info.otherProerties[3]);
         }
 
