@@ -43,29 +43,20 @@ namespace PelreVio
             if (!_asnyc)
             {
                 Application.LoadLevelAdditive(_key);
-                StartCoroutine(PrepareAfterLoad());
+                StartCoroutine(PrepareAfterLoad(null));
             }
             else
             {
-                StartCoroutine(PrepareAsync(_key));
+                StartCoroutine(PrepareAfterLoad(Application.LoadLevelAdditiveAsync(_key)));
             }
         }
 
-        private IEnumerator PrepareAfterLoad()
+        /// <summary>
+        /// Without an operation it waits one frame, the frame on which the additive load lands.
+        /// </summary>
+        IEnumerator PrepareAfterLoad(AsyncOperation _loading)
         {
-            yield return null;
-
-            cutSceneObj = GameObject.FindGameObjectWithTag("CutScene");
-
-            if (onCutScenePrepared != null)
-            {
-                onCutScenePrepared();
-            }
-        }
-
-        IEnumerator PrepareAsync(string _key)
-        {
-            yield return Application.LoadLevelAdditiveAsync(_key);
+            yield return _loading;
 
             cutSceneObj = GameObject.FindGameObjectWithTag("CutScene");
 
