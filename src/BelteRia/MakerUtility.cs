@@ -485,6 +485,7 @@ public sealed partial class MakerUtility : MonoBehaviour {
         using (FileStream fs = new FileStream(fullPath, FileMode.Open)) {
             MakerFile mf = null;
             BinaryFormatter b = new BinaryFormatter();
+            b.Binder = new MakerFileBinder();
             mf = (MakerFile)b.Deserialize(fs);
             fs.Close();
             int chapterID = mf.chapterID;
@@ -507,6 +508,7 @@ public sealed partial class MakerUtility : MonoBehaviour {
             using (FileStream fs = new FileStream(fullName, FileMode.Open)) {
                 MakerFile saveFile = null;
                 BinaryFormatter b = new BinaryFormatter();
+                b.Binder = new MakerFileBinder();
                 saveFile = (MakerFile)b.Deserialize(fs);
                 fs.Close();
                 if(muiltTestSelection.Count == 0 || muiltTestChapterID == saveFile.chapterID) {
@@ -719,6 +721,28 @@ public class MakerObjectNode {
         lookDir = Vector3.forward;
         sprite = _sprite;
         name = _name;
+    }
+}
+/// <summary>
+/// Lets a level file name only the types that a MakerFile holds; any other type throws SerializationException.
+/// </summary>
+public sealed class MakerFileBinder : System.Runtime.Serialization.SerializationBinder {
+    private static readonly Dictionary<string, System.Type> allowedTypes = new Dictionary<string, System.Type>() {
+        { typeof(MakerFile).FullName, typeof(MakerFile) },
+        { typeof(MakerObjectNode).FullName, typeof(MakerObjectNode) },
+        { typeof(MakerObjectNode.ObjectType).FullName, typeof(MakerObjectNode.ObjectType) },
+        { typeof(GroundTrap).FullName, typeof(GroundTrap) },
+        { typeof(GroundTrap.Action).FullName, typeof(GroundTrap.Action) },
+        { typeof(GroundAIProbe).FullName, typeof(GroundAIProbe) },
+        { typeof(GroundAIProbe.Action).FullName, typeof(GroundAIProbe.Action) },
+    };
+
+    public override System.Type BindToType(string assemblyName, string typeName) {
+        System.Type type;
+        if (typeName != null && allowedTypes.TryGetValue(typeName, out type)) {
+            return type;
+        }
+        throw new System.Runtime.Serialization.SerializationException("Unexpected type in level file: " + typeName);
     }
 }
 #endregion

@@ -172,6 +172,7 @@ namespace PelreVio
                     {
                         files[i] = null;
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        bf.Binder = new MakerFileBinder();
                         files[i] = bf.Deserialize(fs) as MakerFile;
                         fs.Close();
 
