@@ -30,9 +30,13 @@ public class StartMenuSystemTests
         s.player.Run("click Canvas/Education/Dialogue");
         s.player.Wait(0.2f);
         Assert.Equal("Your level missions are listed here.", s.Text("Canvas/Education/Simple"));
+        Assert.True(PelreVio.InputController.instance.focusArea.width > 0f);
         s.Send("window_yes", "begin_education=Missions").player.Wait(0.2f);
         Assert.Null(s.Text("Canvas/Education/Simple"));
         Assert.Equal("Missions", s.Text("Canvas/Window/textTitle"));
+        // the window's step has no focus area: the old outline and input focus go
+        Assert.Equal(0f, PelreVio.InputController.instance.focusArea.width);
+        Assert.False(Vectrosity.VectorLine.canvas.enabled);
         Assert.Equal("Missions pay out astrals and star crystals.", s.Text("Canvas/Window/IconMessage"));
         s.player.Run("click Canvas/Window/OneButton/Yes");
         s.player.Wait(0.2f);

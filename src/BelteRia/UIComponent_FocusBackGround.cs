@@ -89,7 +89,12 @@ namespace BelteRia{
 					}
 				}else{
 					// With no focus area the material gets a zero-sized hole at the centre and a
-					// lighter tint.
+					// lighter tint, and the outline and the input focus area are cleared.
+					if(this.line != null){
+						this.line.active = false;
+						VectorLine.canvas.enabled = false;
+					}
+					PelreVio.InputController.instance.focusArea = new Rect(0f,0f,0f,0f);
 					this.cachedMaterial.SetVector("_Center",new Vector4(0f,0f,0f,1f));
 					this.cachedImage.color = new Color(0f,0f,0f,0.196078435f);
 				}

@@ -248,7 +248,7 @@ namespace PelreVio
                                 if(hilightRectTransform == null)
                                 {
                                     Debug.Log("找不到名为" + param[2] + "的UI组件");
-                                    MessageExchanger.SendToUI("redraw_focus=active");
+                                    MessageExchanger.SendToUI("redraw_focus=active", null);
                                     break;
                                 }
                                 Rect screenRect;
@@ -313,13 +313,13 @@ namespace PelreVio
 							bigWindowMessage = "show_window=title:" + param[1]
 												+ ";icon:" + param[2]
 												+ ";yes:" + param[3];
-							MessageExchanger.SendToUI("redraw_focus=active");
+							MessageExchanger.SendToUI("redraw_focus=active", null);
 							break;
                     }
                 }
 				else
 				{
-					MessageExchanger.SendToUI("redraw_focus=active");
+					MessageExchanger.SendToUI("redraw_focus=active", null);
 				}
                 #endregion
                 #region 判断交互部分
