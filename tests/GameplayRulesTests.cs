@@ -103,6 +103,23 @@ public class GameplayRulesTests
     }
 
     [Fact]
+    public void InvincibilityRunningOutLeavesALockInputBuffToRunOutOnItsOwn()
+    {
+        // BuffConfig rows: invincible for 1 s; the left swipe (1) locked for 2 s
+        PELVITIXContainer.instance.buffList.Add(91, new PELVITIXNode_Buff("91:Invincible:Override:1:1:::1:".Split(':')));
+        PELVITIXContainer.instance.buffList.Add(92, new PELVITIXNode_Buff("92:LockInput:Override:1:2:::1:".Split(':')));
+        hero.AddBuff(91, 1);
+        hero.AddBuff(92, 1);
+        Assert.True(hero.isInvincible);
+        p.Wait(1.1f);
+        Assert.False(hero.isInvincible);
+        p.Wait(1f);
+        p.Run("swipe left");
+        p.Wait(0.3f);
+        Assert.Equal(-6f, hero.transform.position.x, 2);
+    }
+
+    [Fact]
     public void TrapSticksOutAsTheHeroComesNearAndGoesOnceItIsPassed()
     {
         Enemy_CastleTrap trap = Enemy<Enemy_CastleTrap>(60f, 1);

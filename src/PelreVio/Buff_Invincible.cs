@@ -21,7 +21,7 @@ namespace PelreVio
 
         public override BuffType buffType
         {
-            get { return BuffType.LockInput; }
+            get { return BuffType.Invincible; }
         }
 
         public override object buffValue
