@@ -129,6 +129,8 @@ public class MainGameTests
         Player p = Play(menu, "story", "1_1");
         p.Run("swipe left");
         WaitFor(menu, "Canvas/Report/TextTitle", "VICTORY");
+        // the distance part of the score is measured against the plot's distance, 200 + 50
+        Assert.Equal(250, StatisticsController.instance.unclearTargetDistance);
         Assert.DoesNotContain(EngineHost.Objects(), o => o.activeInHierarchy && o.GetComponent<BelteRia.UIComponent_ResurrectionPanel>() != null);
         string gold = StatisticsController.instance.goldCollected.ToString(), crystals = StatisticsController.instance.crystalCollected.ToString();
         WaitFor(menu, "Canvas/Report/textGold", gold);

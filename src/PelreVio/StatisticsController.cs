@@ -74,8 +74,6 @@ namespace PelreVio
 
         void OnGameEnd()
         {
-            // Set before ReculateScore, which reads it.
-            unclearTargetDistance = (int)Player.instance.AtDistance;
             // Must come before the reward lines below, which divide this new score.
             ReculateScore();
             if (Player.instance.curHp <= 0)
