@@ -27,7 +27,7 @@ namespace Incoming.PostEffect
             }
         }
 
-        void OnDisable()
+        void OnDestroy()
         {
             Destroy(blurMat);
             blurMat = null;
@@ -35,11 +35,15 @@ namespace Incoming.PostEffect
 
         public void OnRenderImage(RenderTexture source, RenderTexture destination)
         {
-            // At zero percentage nothing is written to the destination.
+            // At zero percentage the image is copied unchanged.
             if(percentage > 0)
             {
                 blurMat.SetFloat("percent", percentage);
                 Graphics.Blit(source, destination, blurMat);
+            }
+            else
+            {
+                Graphics.Blit(source, destination);
             }
         }
 

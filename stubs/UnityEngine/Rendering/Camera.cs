@@ -109,6 +109,10 @@ namespace UnityEngine
         public static void Blit(Texture _source, RenderTexture _dest, Material _mat)
         {
         }
+
+        public static void Blit(Texture _source, RenderTexture _dest)
+        {
+        }
     }
 
     public static class GUILayout
